@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace DradaLio.Converters
+{
+    /// <summary>
+    /// Maps a day selector state string to a colour string. Unknown, non-string or null input
+    /// returns the NEW colour.
+    /// </summary>
+    public class DaySelectorStateConverter : IValueConverter
+    {
+        const string CurrentStateOLD = "OLD";
+        const string CurrentStateSELECTED = "SELECTED";
+        const string CurrentStateNEW = "NEW";
+
+        const string CurrentStateOLDColor = "#8002593D";
+        const string CurrentStateSELECTEDColor = "#67A040";
+        const string CurrentStateNEWColor = "#02593D";
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            switch(value as string)
+            {
+                case CurrentStateOLD: return CurrentStateOLDColor;
+                case CurrentStateSELECTED: return CurrentStateSELECTEDColor;
+                case CurrentStateNEW: return CurrentStateNEWColor;
+            }
+            return CurrentStateNEWColor;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

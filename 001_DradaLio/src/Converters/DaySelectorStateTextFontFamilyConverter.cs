@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace DradaLio.Converters
+{
+    /// <summary>
+    /// Picks the font family name for a day button. Only SELECTED is bold; every other input,
+    /// unknown ones included, gets the regular font.
+    /// </summary>
+    public class DaySelectorStateTextFontFamilyConverter : IValueConverter
+    {
+        const string CurrentStateOLD = "OLD";
+        const string CurrentStateSELECTED = "SELECTED";
+        const string CurrentStateNEW = "NEW";
+
+        const string CurrentStateOLDFont = "BaseFontRegular";
+        const string CurrentStateSELECTEDFont = "BaseFontBold";
+        const string CurrentStateNEWFont = "BaseFontRegular";
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            switch (value as string)
+            {
+                case CurrentStateOLD: return CurrentStateOLDFont;
+                case CurrentStateSELECTED: return CurrentStateSELECTEDFont;
+                case CurrentStateNEW: return CurrentStateNEWFont;
+            }
+            return CurrentStateNEWFont;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DradaLio.Models.Api
+{
+    /// <summary>
+    /// Sends only the shared fields.
+    /// </summary>
+    public class HealthyHabitsRequestDto : ApiBaseRequest
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace DradaLio.Models.Api
+{
+    //ReSharper disable once InconsistentNaming
+    public class LogoutResponse : ApiResponseBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DradaLio.Models.Api
+{
+    /// <summary>
+    /// Reply with no fields beyond the shared response base.
+    /// </summary>
+    public class ResetActivityDataResponse : ApiResponseBase
+    {
+    }
+}

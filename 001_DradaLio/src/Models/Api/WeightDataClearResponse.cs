@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace DradaLio.Models.Api
+{
+    /// <summary>
+    /// Reply with no fields beyond the shared response base.
+    /// </summary>
+    public class WeightDataClearResponse: ApiResponseBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using DradaLio.ViewModels;
+using Xamarin.Forms.Xaml;
+
+namespace DradaLio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AddCustomActivityPage : BasePage
+    {
+    }
+}

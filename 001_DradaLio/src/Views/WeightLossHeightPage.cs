@@ -1,0 +1,16 @@
+using Xamarin.Forms.Xaml;
+
+namespace DradaLio.Views
+{
+    [XamlFilePath("Views\\WeightLossHeightPage.xaml")]
+    public partial class WeightLossHeightPage : DradaLio.Views.BasePage
+    {
+        
+        public WeightLossHeightPage()
+        {
+            // Loads the XAML, whose compiled bindings expect a WeightLossHeightPageViewModel
+            // context.
+            this.InitializeComponent();
+        }
+    }
+}
