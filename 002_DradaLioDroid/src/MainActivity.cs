@@ -18,7 +18,6 @@ using Android.Gms.Common;
 using Android.Util;
 using DradaLio.Droid.Services;
 using Android.Webkit;
-using DradaLio.Services.Analytic;
 using Xamarin.Essentials;
 
 namespace DradaLio.Droid

@@ -1,6 +1,5 @@
 using DradaLio.Droid.Services;
 using DradaLio.Services;
-using DradaLio.Services.Analytic;
 using Prism.Ioc;
 
 namespace DradaLio.Droid

@@ -6,12 +6,12 @@ namespace DradaLio.Extensions
     /// <summary>
     /// Supplies placeholder content for empty workout details.
     /// </summary>
-    public class ActivityServiceHelpers
+    public static class ActivityServiceHelpers
     {
         /// <summary>
         /// Returns a one-item placeholder list when empty; x must not be null.
         /// </summary>
-        public static List<WorkoutBodyTarget> GetBodyTargets(List<WorkoutBodyTarget> x)
+        public static List<WorkoutBodyTarget> GetBodyTargets(this List<WorkoutBodyTarget> x)
         {
             if (x.Count > 0)
             {
@@ -27,7 +27,7 @@ namespace DradaLio.Extensions
         /// <summary>
         /// Same rule as body targets, with a "no equipment" placeholder.
         /// </summary>
-        public static List<WorkoutEquipment> GetWorkoutEquipments(List<WorkoutEquipment> x)
+        public static List<WorkoutEquipment> GetWorkoutEquipments(this List<WorkoutEquipment> x)
         {
             if (x.Count > 0)
             {
@@ -43,7 +43,7 @@ namespace DradaLio.Extensions
         /// <summary>
         /// Blank or whitespace tips fall back to an encouraging default.
         /// </summary>
-        public static string GetTipsAndTricks(string tipsAndTricks)
+        public static string GetTipsAndTricks(this string tipsAndTricks)
         {
             if (!string.IsNullOrWhiteSpace(tipsAndTricks))
             {

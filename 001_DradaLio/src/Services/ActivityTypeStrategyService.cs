@@ -1,4 +1,3 @@
-using DradaLio.Constants;
 using DradaLio.Models;
 using DradaLio.Services.Api;
 using DradaLio.Services.Data;

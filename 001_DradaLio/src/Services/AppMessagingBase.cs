@@ -1,5 +1,6 @@
-using DradaLio.Helpers;
 using DradaLio.Models;
+using DradaLio.Models.Api;
+using DradaLio.Resources;
 using DradaLio.Services.Data;
 using DradaLio.Services.Logging;
 using Prism.Services;
@@ -78,7 +79,7 @@ namespace DradaLio.Services
         public async Task ShouldNotificationTokenBeReRegisteredAsync(int loginResponse, UserProfile profile)
         {
             // Other login outcomes leave the stored config untouched.
-            if (loginResponse != Enums.LoginStatus.Successful && loginResponse != Enums.LoginStatus.RegisteredLocally)
+            if (loginResponse != (int)BasicLoginResult.SucceededOnlyOneMember && loginResponse != (int)BasicLoginResult.SucceededMultipleMember)
                 return;
 
             var config = await PushmemberconfigRepository.GetFirstAsync(e => e.Id > 0, true) ?? new PushNotificationMemberConfig();
@@ -99,7 +100,7 @@ namespace DradaLio.Services
                 || config.MemberCount == 0 || config.MemberCount != memberCount)
             {
                 //A push notification token needs to be related to new member details
-                Preferences.Remove(Constants.Preferences.IsNotificationTokenSaved);
+                Preferences.Remove(SharedConstants.NotificationConstants.IsNotificationTokenRegistered);
 
                 //Relate the stored record to the current member details
                 config.MemberLogin = profile.MemberLogin;

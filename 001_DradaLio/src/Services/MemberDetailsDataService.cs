@@ -116,7 +116,7 @@ namespace DradaLio.Services
         /// zero weight, NotSpecified gender or birth year 0, so callers should treat those values
         /// as "not entered".
         /// </summary>
-        public async Task<(GoalWeightMeasurement goalWeight, WeightMeasurement startWeight, BirthDetail startDetails)> GetDataOrDefaultsForMyProfile()
+        public async Task<(GoalWeightMeasurement GoalWeight, WeightMeasurement StartWeight, BirthDetail BirthDetail)> GetDataOrDefaultsForMyProfile()
         {
             var goalWeight = await _goalWeightMeasurementDataStore.GetMostRecentForMemberIdAsync(MemberId)
                 ?? new GoalWeightMeasurement { Weight = decimal.Zero, Id = MemberId };

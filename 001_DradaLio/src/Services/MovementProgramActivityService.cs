@@ -1,4 +1,3 @@
-using DradaLio.Common;
 using DradaLio.Extensions;
 using DradaLio.Models;
 using DradaLio.Models.Api;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Auth;
 using Xamarin.Essentials;
-using DradaLio.ServiceConstants;
 using DradaLio.Services.Data;
 using DradaLio.StaticExtensions;
 using Xamarin.CommunityToolkit.Extensions;

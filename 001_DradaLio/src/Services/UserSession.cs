@@ -1165,6 +1165,51 @@ namespace DradaLio.Services
                 return HealthyHabitsResult.ApplicationAuthenticationInvalid;
             }
         }
+        public async Task<CustomerNotificationResponse> DownloadNotifications()
+        {
+            try
+            {
+                return await _apiService.DownloadNotifications(new CustomerNotificationRequest
+                {
+                    AppRelease = AppRelease,
+                    ConnectionToken = ConnectionToken,
+                    MemberID = UserProfile.MemberID.ToString()
+                });
+            }
+            catch (Exception e)
+            {
+                _logger.LogException(e, GetUserLogProperties());
+                return null;
+            }
+        }
+
+        public async Task<WeightRetrieveResponse> DownloadWeightBaseline()
+        {
+            try
+            {
+                return await _apiService.DownloadWeightBaseline(new WeightRetrieveRequest
+                {
+                    AppRelease = AppRelease,
+                    ConnectionToken = ConnectionToken,
+                    MemberID = UserProfile.MemberID.ToString()
+                });
+            }
+            catch (Exception e)
+            {
+                _logger.LogException(e, GetUserLogProperties());
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The member's id and name for exception logs; reads UserProfile, so it needs a login.
+        /// </summary>
+        private Dictionary<LogEventPropertyType, string> GetUserLogProperties() => new Dictionary<LogEventPropertyType, string>
+        {
+            [LogEventPropertyType.UserId] = UserProfile.MemberID.ToString(),
+            [LogEventPropertyType.UserName] = UserProfile.MemberName
+        };
+
         public async Task<string> GetDisclaimerText(string disclaimerLocation)
         {
             try

@@ -68,6 +68,12 @@ namespace DradaLio.StaticExtensions
             }
         }
 
+        /// <summary>
+        /// Whether any pair has this key, as Dictionary.ContainsKey does for the overload above.
+        /// </summary>
+        public static bool ContainsKey(this List<KeyValuePair<string, object>> pairs, string key) =>
+            pairs.Exists(kvp => kvp.Key == key);
+
         public static void MergeInto(this List<KeyValuePair<string, object>> first,
             List<KeyValuePair<string, object>> second)
         {

@@ -52,7 +52,10 @@ namespace DradaLio.Services.Api
             var refitSettings = new RefitSettings
             {
                 //Serializes and Deserializes Json objects to camelcase 
-                ContentSerializer = new NewtonsoftJsonContentSerializer(jsonSettings)
+                ContentSerializer = new NewtonsoftJsonContentSerializer(jsonSettings),
+                // Network failures are thrown, as the retry policy and the callers expect, rather
+                // than returned inside the response.
+                TransportExceptionFactory = (request, exception, cancellationToken) => exception
             };
             // Replaced by SetApiRestClient when a different IApiRestClient is to be used, for
             // example a test double.
@@ -121,7 +124,7 @@ namespace DradaLio.Services.Api
                                 .Handle<HttpRequestException>()
                                 .Or<SocketException>()
                                 .Or<TaskCanceledException>()
-                                .OrResult(r => IsTransient(r.StatusCode)) //transient HTTP status code (5xx status code or 408 - request timeout)
+                                .OrResult(r => IsTransient(r.StatusCode.GetValueOrDefault())) //transient HTTP status code (5xx status code or 408 - request timeout)
                                 .WaitAndRetryAsync(
                                    new[]
                                    {

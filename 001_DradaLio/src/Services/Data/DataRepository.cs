@@ -76,20 +76,21 @@ namespace DradaLio.Services.Data
 
         public Task<List<T>> GetAllAsync<TValue>(
             Expression<Func<T, TValue>> orderBy = default,
-            bool isAscending = true)
+            bool isAscending = true,
+            bool includeChildren = false)
         {
             // With no orderBy there is no SearchLimit cap and the order is whatever the table
             // gives.
             if (orderBy is null)
             {
-                return _db.Table<T>().ToListAsync();
+                return ToListAsync(_db.Table<T>(), includeChildren);
             }
 
             var query = _db.Table<T>();
 
             return isAscending
-                ? query.OrderBy(orderBy).Take(SearchLimit).ToListAsync()
-                : query.OrderByDescending(orderBy).Take(SearchLimit).ToListAsync();
+                ? ToListAsync(query.OrderBy(orderBy).Take(SearchLimit), includeChildren)
+                : ToListAsync(query.OrderByDescending(orderBy).Take(SearchLimit), includeChildren);
         }
 
         public Task<T> GetAsync(Expression<Func<T, bool>> predicate)
@@ -101,10 +102,12 @@ namespace DradaLio.Services.Data
         public Task<List<T>> GetWithChildrenAsync(Expression<Func<T, bool>> predicate)
             => _db.GetAllWithChildrenAsync(predicate, true);
 
-        public Task<List<T>> GetAllWithFilterAsync<TValue>(
+        public async Task<List<T>> GetAllWithFilterAsync<TValue>(
             Expression<Func<T, bool>> predicate = null,
             Expression<Func<T, TValue>> orderBy = default,
-            bool isAscending = true)
+            bool isAscending = true,
+            bool includeChildren = false,
+            bool saveChanges = false)
         {
             var query = _db.Table<T>();
 
@@ -121,12 +124,23 @@ namespace DradaLio.Services.Data
             }
 
             // The cap applies even when there is no filter, so at most 200 rows come back.
-            return query.Take(SearchLimit).ToListAsync();
+            var items = await ToListAsync(query.Take(SearchLimit), includeChildren);
+
+            if (saveChanges)
+            {
+                await _db.UpdateAllAsync(items, true);
+            }
+
+            return items;
         }
 
-        public Task<T> GetFirstAsync<TValue>(Expression<Func<T, bool>> predicate = null,
+        public Task<T> GetFirstAsync(Expression<Func<T, bool>> predicate = null, bool isAscending = true)
+            => GetFirstAsync<int>(predicate, null, isAscending);
+
+        public async Task<T> GetFirstAsync<TValue>(Expression<Func<T, bool>> predicate = null,
             Expression<Func<T, TValue>> orderBy = default,
-            bool isAscending = true)
+            bool isAscending = true,
+            bool includeChildren = false)
         {
             var query = _db.Table<T>();
 
@@ -149,10 +163,36 @@ namespace DradaLio.Services.Data
                     : query.OrderByDescending(x => x.Id);
             }
 
-            return query.FirstOrDefaultAsync();
+            var first = await query.FirstOrDefaultAsync();
+
+            return includeChildren && first is not null
+                ? await _db.FindWithChildrenAsync<T>(first.Id)
+                : first;
         }
 
         public AsyncTableQuery<T> AsQueryable() => _db.Table<T>();
+
+        /// <summary>
+        /// Runs the query; with includeChildren each row is read again with its children, in the
+        /// same order.
+        /// </summary>
+        private async Task<List<T>> ToListAsync(AsyncTableQuery<T> query, bool includeChildren)
+        {
+            var items = await query.ToListAsync();
+
+            if (!includeChildren)
+            {
+                return items;
+            }
+
+            var itemsWithChildren = new List<T>(items.Count);
+            foreach (var item in items)
+            {
+                itemsWithChildren.Add(await _db.FindWithChildrenAsync<T>(item.Id));
+            }
+
+            return itemsWithChildren;
+        }
 
         /// <summary>
         /// Builds the table mapping from T so that every row of that table is deleted.

@@ -60,7 +60,8 @@ namespace DradaLio.Services.Data
         /// </summary>
         /// <param name="orderBy">The column to order the list</param>
         /// <param name="isAscending">If order should be ascending or not</param>
-        Task<List<T>> GetAllAsync<TValue>(Expression<Func<T, TValue>> orderBy = null, bool isAscending = true);
+        /// <param name="includeChildren">If related child records should be loaded too</param>
+        Task<List<T>> GetAllAsync<TValue>(Expression<Func<T, TValue>> orderBy = null, bool isAscending = true, bool includeChildren = false);
 
         /// <summary>
         /// Gets all with filter async
@@ -68,7 +69,9 @@ namespace DradaLio.Services.Data
         /// <param name="predicate">Filter</param>
         /// <param name="orderBy">The column to order the list</param>
         /// <param name="isAscending">If order should be ascending or not</param>
-        Task<List<T>> GetAllWithFilterAsync<TValue>(Expression<Func<T, bool>> predicate = null, Expression<Func<T, TValue>> orderBy = null, bool isAscending = true);
+        /// <param name="includeChildren">If related child records should be loaded too</param>
+        /// <param name="saveChanges">If the records read should be written back</param>
+        Task<List<T>> GetAllWithFilterAsync<TValue>(Expression<Func<T, bool>> predicate = null, Expression<Func<T, TValue>> orderBy = null, bool isAscending = true, bool includeChildren = false, bool saveChanges = false);
 
         /// <summary>
         /// Get with filter and children async
@@ -105,7 +108,13 @@ namespace DradaLio.Services.Data
         Task<T> GetFirstAsync<TValue>(
             Expression<Func<T, bool>> predicate = null,
             Expression<Func<T, TValue>> orderBy = null,
-            bool isAscending = true);
+            bool isAscending = true,
+            bool includeChildren = false);
+
+        /// <summary>
+        /// Returns the first match ordered by Id.
+        /// </summary>
+        Task<T> GetFirstAsync(Expression<Func<T, bool>> predicate = null, bool isAscending = true);
 
         /// <summary>
         /// Perform a raw SQL query

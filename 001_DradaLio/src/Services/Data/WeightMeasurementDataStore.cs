@@ -1,5 +1,4 @@
 using DradaLio.Models;
-using DradaLio.Services.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

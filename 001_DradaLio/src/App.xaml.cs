@@ -1,0 +1,78 @@
+using DradaLio.Services;
+using DradaLio.Services.Api;
+using DradaLio.Services.Data;
+using DradaLio.Services.Logging;
+using DradaLio.Views;
+using Prism;
+using Prism.Ioc;
+using Xamarin.Essentials.Interfaces;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DradaLio
+{
+    /// <summary>
+    /// The Prism application: registers what the code injects and every page for navigation, and
+    /// opens the login page.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class App : PrismApplication
+    {
+        public App(IPlatformInitializer initializer) : base(initializer)
+        {
+        }
+
+        protected override async void OnInitialized()
+        {
+            InitializeComponent();
+
+            await NavigationService.NavigateAsync("NavigationPage/LoginPage");
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IAppInfo, AppInfoImplementation>();
+            containerRegistry.RegisterSingleton<IVersionTracking, VersionTrackingImplementation>();
+            containerRegistry.RegisterSingleton<IFileSystem, FileSystemImplementation>();
+            containerRegistry.RegisterSingleton<IBrowser, BrowserImplementation>();
+            containerRegistry.RegisterSingleton<IConnectivity, ConnectivityImplementation>();
+
+            containerRegistry.RegisterSingleton<IApplicationSettings, ApplicationSettings>();
+            containerRegistry.RegisterSingleton<ILogger, Logger>();
+            containerRegistry.RegisterSingleton<ILocalDatabase, LocalDatabase>();
+            containerRegistry.RegisterSingleton<IApiService, ApiService>();
+            containerRegistry.RegisterSingleton<IUserSession, UserSession>();
+            containerRegistry.RegisterSingleton<INotificationService, NotificationService>();
+            containerRegistry.Register<ICoreServices, CoreServices>();
+            containerRegistry.Register<ISavedLoginService, SavedLoginService>();
+            containerRegistry.Register<IMemberDetailsDataService, MemberDetailsDataService>();
+            containerRegistry.Register<IMovementProgramService, MovementProgramService>();
+            containerRegistry.Register<IActivityTypeStrategyService, ActivityTypeStrategyService>();
+            containerRegistry.Register<IPhotoService, PhotoService>();
+            containerRegistry.Register<IBackgroundWeekUpdater, BackgroundWeekUpdater>();
+
+            containerRegistry.Register(typeof(IDataRepository<>), typeof(DataRepository<>));
+            containerRegistry.Register<IUserProfileDataStore, UserProfileDataStore>();
+            containerRegistry.Register<IMemberListDetailDataStore, MemberListDetailDataStore>();
+            containerRegistry.Register<IFoodInfoDataStore, FoodInfoDataStore>();
+            containerRegistry.Register<IFoodInfoDayDataStore, FoodInfoDayDataStore>();
+            containerRegistry.Register<IFoodInfoPoolDataStore, FoodInfoPoolDataStore>();
+            containerRegistry.Register<IFoodInfoPoolMealDataStore, FoodInfoPoolMealDataStore>();
+            containerRegistry.Register<IMealRatingDataStore, MealRatingDataStore>();
+            containerRegistry.Register<IActiveAteQuestionDataStore, ActiveAteQuestionDataStore>();
+            containerRegistry.Register<IActiveAteAnswerDataStore, ActiveAteAnswerDataStore>();
+            containerRegistry.Register<IBirthDetailDataStore, BirthDetailDataStore>();
+            containerRegistry.Register<IHeightMeasurementDataStore, HeightMeasurementDataStore>();
+            containerRegistry.Register<IWeightMeasurementDataStore, WeightMeasurementDataStore>();
+            containerRegistry.Register<IWaistMeasurementDataStore, WaistMeasurementDataStore>();
+            containerRegistry.Register<IGoalWeightMeasurementDataStore, GoalWeightMeasurementDataStore>();
+            containerRegistry.Register<INoteDataStore, NoteDataStore>();
+            containerRegistry.Register<IPhotoDetailDataStore, PhotoDetailDataStore>();
+            containerRegistry.Register<ITrackingDetailDataStore, TrackingDetailDataStore>();
+            containerRegistry.Register<IWeightLossProgressDetailDataStore, WeightLossProgressDetailDataStore>();
+
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<LoginPage>();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using DradaLio.Models;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace DradaLio.Services.Data
+{
+    /// <summary>
+    ///     Stores a member's waist sizes; rows are matched to a member by Id
+    /// </summary>
+    public interface IWaistMeasurementDataStore : IDataStore<WaistMeasurement>
+    {
+        /// <summary>
+        ///     Deletes the whole table, for all members
+        /// </summary>
+        Task DeleteAllAsync();
+
+        /// <summary>
+        ///     Deletes all rows of a member and returns how many went
+        /// </summary>
+        Task<int> DeleteAllForMemberIdAsync(string memberId);
+
+        /// <summary>
+        ///     Gets all rows of a member
+        /// </summary>
+        Task<IList<WaistMeasurement>> GetAllForMemberIdAsync(string memberId);
+    }
+}

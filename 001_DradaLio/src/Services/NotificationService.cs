@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+
+using DradaLio.Models;
+using DradaLio.Models.Api;
+using DradaLio.Resources;
+using DradaLio.Services.Api;
+using DradaLio.Services.Data;
+
+using SQLite;
+
+using Xamarin.Essentials;
+
+namespace DradaLio.Services
+{
+    /// <summary>
+    /// Keeps each member's notifications in the Notification table and refreshes them from the
+    /// server when asked to, or when the last refresh is older than <see cref="RefreshInterval"/>.
+    /// The time of the last refresh is kept per member in Preferences.
+    /// </summary>
+    public class NotificationService : INotificationService
+    {
+        private const int _getNotificationsSucceeded = 0;
+        private static readonly TimeSpan RefreshInterval = TimeSpan.FromMinutes(5);
+
+        private readonly IApiService _apiService;
+        private readonly SQLiteAsyncConnection _connection;
+
+        public NotificationService(IApiService apiService, ILocalDatabase localDatabase)
+        {
+            _apiService = apiService;
+            _connection = localDatabase.Connection;
+        }
+
+        /// <summary>
+        /// Counts the member's unread notifications.
+        /// </summary>
+        public async Task<int> FetchNotificationCountAsync(string appRelease, string connectionToken, int memberId, bool forceRefresh = false)
+        {
+            var notifications = await FetchNotificationsAsync(appRelease, connectionToken, memberId, forceRefresh);
+
+            return notifications.Count(n => !n.IsRead);
+        }
+
+        /// <summary>
+        /// The member's notifications, newest first. A refresh stores every notification the
+        /// server lists; a failed return code keeps the stored ones.
+        /// </summary>
+        public async Task<List<Notification>> FetchNotificationsAsync(string appRelease, string connectionToken, int memberId, bool forceRefresh = false)
+        {
+            var refreshKey = string.Format(SharedConstants.PreferenceKeys.NotificationsRefreshTimeStamp, memberId);
+            var lastRefresh = DateTimeOffset.TryParse(Preferences.Get(refreshKey, string.Empty), CultureInfo.InvariantCulture, DateTimeStyles.None, out var refreshedOn)
+                ? refreshedOn
+                : DateTimeOffset.MinValue;
+
+            if (forceRefresh || DateTimeOffset.UtcNow - lastRefresh > RefreshInterval)
+            {
+                var response = await _apiService.GetNotifications(new NotificationListRequest
+                {
+                    AppRelease = appRelease,
+                    ConnectionToken = connectionToken
+                });
+
+                if (response.ReturnCode == _getNotificationsSucceeded)
+                {
+                    var notifications = response.Notifications
+                        .Select(n => new Notification
+                        {
+                            NotificationId = n.NotificationId,
+                            MemberId = memberId,
+                            NotificationTitle = n.NotificationTitle,
+                            Message = n.NotificationMessage,
+                            NotificationDate = n.When,
+                            IsRead = n.IsRead
+                        });
+
+                    await _connection.RunInTransactionAsync(db =>
+                    {
+                        foreach (var notification in notifications)
+                        {
+                            db.InsertOrReplace(notification);
+                        }
+                    });
+
+                    Preferences.Set(refreshKey, DateTimeOffset.UtcNow.ToString("o", CultureInfo.InvariantCulture));
+                }
+            }
+
+            return await _connection.Table<Notification>()
+                .Where(n => n.MemberId == memberId)
+                .OrderByDescending(n => n.NotificationDate)
+                .ToListAsync();
+        }
+
+        /// <summary>
+        /// Gives null when no notification has this id.
+        /// </summary>
+        public Task<Notification> FetNotificationAsync(int notificationId)
+            => _connection.FindAsync<Notification>(notificationId);
+
+        public Task UpdateNotificationAsync(Notification notification)
+            => _connection.UpdateAsync(notification);
+    }
+}

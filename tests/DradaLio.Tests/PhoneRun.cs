@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DradaLio.Tests
+{
+    /// <summary>
+    /// Runs the phone stand-in as its own process with a data folder, feeds it the user's lines and
+    /// returns what it printed.
+    /// </summary>
+    public sealed class PhoneRun : IDisposable
+    {
+        /// <param name="apiBaseUrl">Where the app's settings point the API (the test's own server).</param>
+        public PhoneRun(string apiBaseUrl)
+        {
+            var settings = File.ReadAllText(Path.Combine(RepositoryRoot, "002_DradaLioDroid", "Assets", "appsettings.json"));
+            Directory.CreateDirectory(AssetsDirectory);
+            File.WriteAllText(Path.Combine(AssetsDirectory, "appsettings.json"), Regex.Replace(settings, "\"ApiBaseUrl\": \"[^\"]*\"", $"\"ApiBaseUrl\": \"{apiBaseUrl}\""));
+        }
+
+        public static string RepositoryRoot
+        {
+            get
+            {
+                var root = AppContext.BaseDirectory;
+                while (!File.Exists(Path.Combine(root, "DradaLio.sln")))
+                {
+                    root = Path.GetDirectoryName(root);
+                }
+
+                return root;
+            }
+        }
+
+        public string DataDirectory { get; } = Path.Combine(Path.GetTempPath(), "dradalio-test-" + Guid.NewGuid().ToString("N"));
+
+        private string AssetsDirectory => DataDirectory + "-assets";
+
+        public string Output { get; private set; }
+
+        /// <summary>
+        /// The screens printed after each line, the start screen first.
+        /// </summary>
+        public string[] Screens => ("\n" + Output).Split("\n> ").Where(screen => !screen.StartsWith("quit")).ToArray();
+
+        public string LastScreen => Screens.Last();
+
+        public string Run(params string[] lines)
+        {
+            var root = RepositoryRoot;
+            var configuration = AppContext.BaseDirectory.Contains($"{Path.DirectorySeparatorChar}Release{Path.DirectorySeparatorChar}") ? "Release" : "Debug";
+            var phone = Path.Combine(root, "stubs", "Phone", "bin", configuration, "net10.0", "Phone.dll");
+            var start = new ProcessStartInfo("dotnet", $"\"{phone}\" --data \"{DataDirectory}\" --assets \"{AssetsDirectory}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                foreach (var line in lines.Append("quit"))
+                {
+                    process.StandardInput.WriteLine(line);
+                }
+
+                process.StandardInput.Close();
+                Output = process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(180000), "The phone did not quit.");
+                Output += error.Result.Length == 0 ? string.Empty : "\n[stderr]\n" + error.Result;
+            }
+
+            return Output;
+        }
+
+        public void Dispose()
+        {
+            foreach (var directory in new[] { DataDirectory, AssetsDirectory }.Where(Directory.Exists))
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+    }
+}
