@@ -2,6 +2,7 @@ using DradaLio.Services;
 using DradaLio.Services.Api;
 using DradaLio.Services.Data;
 using DradaLio.Services.Logging;
+using DradaLio.ViewModels;
 using DradaLio.Views;
 using Prism;
 using Prism.Ioc;
@@ -73,6 +74,45 @@ namespace DradaLio
 
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<ExtendedLoginPage>();
+            containerRegistry.RegisterForNavigation<ExtendedLoginPinPage>();
+            containerRegistry.RegisterForNavigation<MainPage>();
+            containerRegistry.RegisterForNavigation<HomePage>();
+            containerRegistry.RegisterForNavigation<MyMealsPage>();
+            containerRegistry.RegisterForNavigation<ActiveAteHomePage>();
+            containerRegistry.RegisterForNavigation<TrackingHomePage>();
+            containerRegistry.RegisterForNavigation<MoreTabs>();
+            containerRegistry.RegisterForNavigation<CartPage>();
+            containerRegistry.RegisterForNavigation<ProfilePage>();
+            containerRegistry.RegisterForNavigation<MyProfilePage>();
+            containerRegistry.RegisterForNavigation<ContactUsPage>();
+            containerRegistry.RegisterForNavigation<ProgressGalleryPage>();
+            containerRegistry.RegisterForNavigation<ActiveAteProgressGalleryPage>();
+            containerRegistry.RegisterForNavigation<NotificationListPage>();
+            containerRegistry.RegisterForNavigation<NotificationMessagePage>();
+            containerRegistry.RegisterForNavigation<MyMealsRatingsPage>();
+            containerRegistry.RegisterForNavigation<WeightLossTrackingStartPageView>();
+            containerRegistry.RegisterForNavigation<WeightLossHeightPage>();
+            containerRegistry.RegisterForNavigation<WeightLossWeightPage>();
+            containerRegistry.RegisterForNavigation<WeightLossBmiPage>();
+            containerRegistry.RegisterForNavigation<WeightLossGoalWeightPage>();
+            containerRegistry.RegisterForNavigation<WeightLossWaistPage>();
+            containerRegistry.RegisterForNavigation<WeightLossPhotosPage>();
+            containerRegistry.RegisterForNavigation<WeightLossResultsSummaryPage>();
+            containerRegistry.RegisterForNavigation<MovementProgramPage>();
+            containerRegistry.RegisterForNavigation<MovementProgramWorkoutListPage>();
+            containerRegistry.RegisterForNavigation<MovementProgramWorkoutPage>();
+            containerRegistry.RegisterForNavigation<WorkOutVideoPage>();
+            containerRegistry.RegisterForNavigation<WorkoutCompletionPage>();
+            containerRegistry.RegisterForNavigation<ImproveTrainingPage>();
+            containerRegistry.RegisterForNavigation<ActivityFeedbackPage>();
+            containerRegistry.RegisterForNavigation<MicrowaveMovesWorkoutListPage>();
+            containerRegistry.RegisterForNavigation<StretchesWorkoutListPage>();
+            containerRegistry.RegisterForNavigation<FormingHealthyHabitsPage>();
+            containerRegistry.RegisterForNavigation<TermsAndConditionsPage>();
+
+            containerRegistry.RegisterDialog<WelcomePageDialogView, WelcomePageDialogViewModel>();
+            containerRegistry.RegisterDialog<MealRatedDialog, MealRatedDialogViewModel>();
         }
     }
 }

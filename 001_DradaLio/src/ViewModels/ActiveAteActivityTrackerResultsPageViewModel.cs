@@ -1,10 +1,8 @@
 using DradaLio.Functions;
-using DradaLio.Managers;
 using DradaLio.Models;
 using DradaLio.Services;
 using DradaLio.Services.Data;
 using DradaLio.Views;
-using DryIoc;
 using Prism;
 using Prism.Commands;
 using Prism.Common;
@@ -22,7 +20,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using DradaLio.Constants;
 using Plugin.FirebaseAnalytics;
 
 

@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
-using static DradaLio.Models.Constants;
 
 namespace DradaLio.ViewModels
 {

@@ -25,7 +25,7 @@ namespace DradaLio.ViewModels
         private readonly IHeightMeasurementDataStore _heightMeasurementDataStore;
         private readonly IWeightMeasurementDataStore _weightMeasurementDataStore;
         
-        public bool IsUpdateOnly = false;
+        public bool IsUpdate = false;
         
         private ObservableCollection<Option> weightOptions;
         private Option pickerSelectedItem;
@@ -55,7 +55,7 @@ namespace DradaLio.ViewModels
             {
                // The goal is saved before either navigation, so both routes see the stored value.
                await SaveGoalWeight();
-               if (IsUpdateOnly)
+               if (IsUpdate)
                {
                    await Navigation.NavigateAsync("WeightLossResultsPage");
                }
@@ -277,7 +277,7 @@ namespace DradaLio.ViewModels
             if (parameters.ContainsKey("IsUpdate"))
             {
                 // Only ever set to true; nothing here resets it.
-                IsUpdateOnly = true;
+                IsUpdate = true;
             }
             base.OnNavigatedTo(parameters);
         }

@@ -1,11 +1,9 @@
 using DradaLio.Services;
 using DradaLio.Events;
-using DradaLio.Services.Rest;
 using DradaLio.Models;
 using DradaLio.Services.Data;
 using DradaLio.StaticExtensions;
 using Prism.Commands;
-using Prism.Logging;
 using Prism.Navigation;
 using Prism.Services;
 using Refit;

@@ -1,7 +1,6 @@
 using DradaLio.Events;
 using DradaLio.Services;
 using DradaLio.Services.Data;
-using DradaLio.Services.Tracking;
 using Prism.Commands;
 using Prism.Navigation;
 using System.Threading.Tasks;

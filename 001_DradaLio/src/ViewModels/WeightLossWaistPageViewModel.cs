@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using DradaLio.Annotations;
 using DradaLio.Events;
 using DradaLio.Models;
 using DradaLio.Services;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Windows.Input;
-using DradaLio.Annotations;
 using DradaLio.Events;
 using DradaLio.Models;
 using DradaLio.Services;

@@ -56,7 +56,7 @@ namespace DradaLio.ViewModels
             // the workout has loaded.
             VideoUrl = parameters["VideoUrl"].ToString();
             SvgImg = WorkoutType.GetSvgForType(_workoutType);
-            string programColour = await dzf.GetProgramColour(UserSession.UserProfile.MemberID);
+            string programColour = await MovementProgramService.GetProgramColour(UserSession.UserProfile.MemberID);
             FrameBgColour = WorkoutType.GetFrameBgColourForType(_workoutType, programColour);
             var data = await activityService.GetGenericWorkoutFromIdAsync(_workOutId);
             Workout = data;

@@ -84,7 +84,7 @@ namespace DradaLio.ViewModels
                 TypeText = parameters["WorkoutType"].ToString();
             }
             SvgImg = WorkoutType.GetSvgForType(TypeText);
-            string programColour = await dzf.GetProgramColour(UserSession.UserProfile.MemberID);
+            string programColour = await MovementProgramService.GetProgramColour(UserSession.UserProfile.MemberID);
             FrameBgColour = WorkoutType.GetFrameBgColourForType(TypeText, programColour);
             // Read again without the ContainsKey guard above, so a missing "WorkoutType" throws
             // here even though TypeText tolerated it.

@@ -1,4 +1,3 @@
-using DradaLio.Views.WeekMenu;
 using Xamarin.Forms;
 
 namespace DradaLio.Views

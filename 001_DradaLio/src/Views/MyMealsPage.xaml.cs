@@ -1,12 +1,9 @@
 using DradaLio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.CommunityToolkit.UI.Views;
-using DradaLio.Interfaces;
-using DradaLio.Helpers;
 using Syncfusion.SfBusyIndicator.XForms;
 using DradaLio.Services;
 using Prism.Navigation;
-using DradaLio.DataAccess;
 using DradaLio.Controls;
 using FFImageLoading.Forms;
 

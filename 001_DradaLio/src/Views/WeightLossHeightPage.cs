@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DradaLio.Views
 {
-    [XamlFilePath("Views\\WeightLossHeightPage.xaml")]
     public partial class WeightLossHeightPage : DradaLio.Views.BasePage
     {
         
