@@ -1,9 +1,16 @@
 // The phone lines that stand for the rest of the device: the camera's photo, the end of playing media, Firebase's
-// token and pushed messages, tapping a posted notification, and WorkManager running its enqueued work.
+// token and pushed messages, tapping a posted notification, WorkManager running its enqueued work, and the push
+// hub's registrations.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using AndroidX.Work;
+using DradaLio.Droid;
+using Firebase.Messaging;
+using Plugin.Media;
+using WindowsAzure.Messaging;
+using Xamarin.CommunityToolkit.UI.Views;
 
 namespace DradaLio.Phone
 {
@@ -13,6 +20,37 @@ namespace DradaLio.Phone
         {
             switch (verb)
             {
+                case "photo":
+                    CrossMedia.NextPhotoPath = System.IO.Path.GetFullPath(rest);
+                    break;
+                case "media-end":
+                    var media = screen.Visible(screen.Page, 0).Select(e => e.Element).OfType<MediaElement>().FirstOrDefault()
+                        ?? throw new InvalidOperationException("No media is playing.");
+                    media.SimulateEnded();
+                    break;
+                case "token":
+                    new FirebaseService().OnNewToken(rest);
+                    break;
+                case "push":
+                    var parts = rest.Split('|');
+                    new FirebaseService().OnMessageReceived(new RemoteMessage(parts[0].Trim(), parts.Length > 1 ? parts[1].Trim() : string.Empty, new Dictionary<string, string>()));
+                    break;
+                case "open-notification":
+                    var notification = PhoneState.PostedNotifications.Values.LastOrDefault() ?? throw new InvalidOperationException("No notification is posted.");
+                    notification.ContentIntent.Send();
+                    if (notification.AutoCancel)
+                    {
+                        PhoneState.PostedNotifications.Remove(PhoneState.PostedNotifications.First(n => n.Value == notification).Key);
+                    }
+
+                    break;
+                case "registrations":
+                    foreach (var registration in NotificationHub.Registrations)
+                    {
+                        Console.Out.WriteLine($"hub {registration.HubName}: {registration.RegistrationId} [{string.Join(", ", registration.Tags)}]");
+                    }
+
+                    break;
                 case "run-work":
                     foreach (var work in PhoneState.EnqueuedWork)
                     {

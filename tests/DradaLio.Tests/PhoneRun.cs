@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -37,6 +38,17 @@ namespace DradaLio.Tests
             }
         }
 
+        /// <summary>The lines that log the single-member household in.</summary>
+        public static readonly string[] LogInSingle = { "type UserNameInput single@example.com", "type PasswordInput password1", "tap LoginButton" };
+
+        /// <summary>The lines that log the two-member household in.</summary>
+        public static readonly string[] LogInFamily = { "type UserNameInput family@example.com", "type PasswordInput password2", "tap LoginButton" };
+
+        /// <summary>
+        /// The app's SQLite database in the phone's data folder, for reading what the app stored.
+        /// </summary>
+        public SQLite.SQLiteConnection OpenDatabase() => new SQLite.SQLiteConnection(Path.Combine(DataDirectory, "LocalDatabase.db3"));
+
         public string DataDirectory { get; } = Path.Combine(Path.GetTempPath(), "dradalio-test-" + Guid.NewGuid().ToString("N"));
 
         private string AssetsDirectory => DataDirectory + "-assets";
@@ -49,6 +61,8 @@ namespace DradaLio.Tests
         public string[] Screens => ("\n" + Output).Split("\n> ").Where(screen => !screen.StartsWith("quit")).ToArray();
 
         public string LastScreen => Screens.Last();
+
+        public string Run(params IEnumerable<string>[] lineGroups) => Run(lineGroups.SelectMany(group => group).ToArray());
 
         public string Run(params string[] lines)
         {
