@@ -22,6 +22,7 @@ namespace DradaLio.Phone
         private readonly Dictionary<ItemsView, List<KeyValuePair<object, View>>> _itemViews = new Dictionary<ItemsView, List<KeyValuePair<object, View>>>();
         private readonly Dictionary<ListView, List<KeyValuePair<object, View>>> _cellViews = new Dictionary<ListView, List<KeyValuePair<object, View>>>();
         private int _intentsShown;
+        private int _errorsShown;
         private readonly HashSet<object> _notificationsShown = new HashSet<object>();
 
         public Screen(TextWriter output)
@@ -87,6 +88,17 @@ namespace DradaLio.Phone
             foreach (var notification in PhoneState.PostedNotifications.Values.Where(n => _notificationsShown.Add(n)))
             {
                 _out.WriteLine($"notification: {notification.ContentTitle} | {notification.ContentText}");
+            }
+
+            lock (Microsoft.AppCenter.Crashes.Crashes.TrackedErrors)
+            {
+                // What the app reported to its crash service: the user does not see it, the developer does.
+                foreach (var error in Microsoft.AppCenter.Crashes.Crashes.TrackedErrors.Skip(_errorsShown))
+                {
+                    Console.Error.WriteLine($"reported error: {error.Exception}");
+                }
+
+                _errorsShown = Microsoft.AppCenter.Crashes.Crashes.TrackedErrors.Count;
             }
 
             _out.Flush();
