@@ -1,7 +1,6 @@
 // Stand-in for Android.App: application, activities, services, notifications and the
 // manifest attributes the head's classes carry.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

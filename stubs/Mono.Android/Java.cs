@@ -1,5 +1,4 @@
 // Stand-in for the Java.* binding types the head calls: Locale, TimeUnit, IOException.
-using System;
 
 namespace Java.IO
 {

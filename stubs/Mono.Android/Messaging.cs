@@ -2,7 +2,6 @@
 // WindowsAzure.Messaging (the notification hub, whose registrations are kept in a static list).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 
 namespace Firebase.Messaging
