@@ -68,12 +68,12 @@ namespace DradaLio.Services
         /// </summary>
         /// <param name="memberIdReference">Current loggedin user id</param>
         /// <param name="removeOldQs">Indicate to the endpoint that we would like for it to return just the new questions after last completed onboarding wizard step.</param>
-        Task<ActiveAteQuestionListResult> DownloadActiveAteQuestions(int memberIdReference, bool removeOldQs = false);
+        Task<ActiveAteQuestionListResult> DownloadActiveAteQuestions(int memberIdReference, bool removeOldQs);
 
         /// <summary>
         /// End-of-week variant of DownloadActiveAteQuestions.
         /// </summary>
-        Task<ActiveAteQuestionListResult> DownloadActiveAteQuestionsEnd(int memberIdReference, bool removeOldQs = false);
+        Task<ActiveAteQuestionListResult> DownloadActiveAteQuestionsEnd(int memberIdReference, bool removeOldQs);
 
         Task<HealthyHabitsResult> DownloadHealthyHabits();
 

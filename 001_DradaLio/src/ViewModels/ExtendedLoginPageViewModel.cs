@@ -48,6 +48,7 @@ namespace DradaLio.ViewModels
 
             MemberChosenCommand = new DelegateCommand(() => MemberChosen());
             MemberSelectedCommand = new DelegateCommand<object>((e) => MemberSelected(e));
+            PinEnteredCommand = MemberChosenCommand;
             MemberChosenBtnVisible = false;
             PinEnteredBtnVisible = false;
             PinEnteredBtnEnabled = false;

@@ -262,8 +262,8 @@ namespace DradaLio.ViewModels
                             // These downloads run one after another. If any of them throws, the
                             // catch block runs and MainPage is not reached.
                             await UserSession.WeeklyFoodInfo(CurrentMemberFromDB.Reference, date);
-                            await UserSession.DownloadActiveAteQuestions(CurrentMemberFromDB.Reference);
-                            await UserSession.DownloadActiveAteQuestionsEnd(CurrentMemberFromDB.Reference);
+                            await UserSession.DownloadActiveAteQuestions(CurrentMemberFromDB.Reference, false);
+                            await UserSession.DownloadActiveAteQuestionsEnd(CurrentMemberFromDB.Reference, false);
                             await UserSession.UpdateActiveAteCurrentWeek(CurrentMemberFromDB.Reference.ToString());
                             await UserSession.DownloadHealthyHabits();
                             // The leading slash makes this an absolute navigation, so the login
