@@ -64,6 +64,8 @@ namespace DradaLio.Phone
                 ?? elements.FirstOrDefault(e => Screen.TextOf(e) == target)
                 ?? elements.FirstOrDefault(e => string.Equals(Screen.TextOf(e)?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                 ?? elements.FirstOrDefault(e => e is Label l && l.FormattedText != null && l.FormattedText.Spans.Any(s => string.Equals(s.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase)))
+                // An unnamed element with no text (a PIN field) goes by its kind, as the screen prints it: Entry.
+                ?? elements.FirstOrDefault(e => e.GetType().Name == target && screen.NameOf(e) == null)
                 ?? throw new InvalidOperationException($"Nothing called '{target}' on the screen.");
         }
 
@@ -120,6 +122,14 @@ namespace DradaLio.Phone
                 {
                     break;
                 }
+            }
+
+            // A view whose template holds the tap (a Card) is tapped where its template takes it.
+            var inner = screen.Visible(element, 0).Select(v => v.Element).OfType<View>().FirstOrDefault(v => v != element && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            if (inner != null)
+            {
+                Tap(screen, inner);
+                return;
             }
 
             throw new InvalidOperationException($"'{Screen.TextOf(element) ?? element.GetType().Name}' can't be tapped.");

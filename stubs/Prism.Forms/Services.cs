@@ -130,6 +130,14 @@ namespace Prism.Services.Dialogs
 
         public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback)
         {
+            // Prism.Plugin.Popups shows dialogs on a layer above the pages: one asked for while a navigation is
+            // under way opens over the page that navigation lands on.
+            if (PageUtilities.Navigating > 0)
+            {
+                Device.BeginInvokeOnMainThread(() => ShowDialog(name, parameters, callback));
+                return;
+            }
+
             parameters = parameters ?? new DialogParameters();
             try
             {
