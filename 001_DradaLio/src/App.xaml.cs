@@ -6,6 +6,7 @@ using DradaLio.ViewModels;
 using DradaLio.Views;
 using Prism;
 using Prism.Ioc;
+using Prism.Navigation;
 using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -26,6 +27,11 @@ namespace DradaLio
         protected override async void OnInitialized()
         {
             InitializeComponent();
+
+            // A tapped push notification (MainActivity.OnNewIntent) opens the notifications list
+            // over the page on screen; its back returns there.
+            MessagingCenter.Subscribe<object>(this, "GoToNotificationsListPage", async sender =>
+                await NavigationService.NavigateAsync("NotificationListPage", new NavigationParameters { { "IsRootPage", true } }));
 
             await NavigationService.NavigateAsync("NavigationPage/LoginPage");
         }

@@ -1,6 +1,7 @@
 // The phone lines that stand for the rest of the device: the camera's photo, the end of playing media, Firebase's
 // token and pushed messages, tapping a posted notification, WorkManager running its enqueued work, and the push
 // hub's registrations.
+// "pull TARGET": the user pulls down the list TARGET, whose RefreshView then refreshes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,6 +51,10 @@ namespace DradaLio.Phone
                         Console.Out.WriteLine($"hub {registration.HubName}: {registration.RegistrationId} [{string.Join(", ", registration.Tags)}]");
                     }
 
+                    break;
+                case "pull":
+                    var refresh = Screen.FindParent<Xamarin.Forms.RefreshView>(Commands.Find(screen, rest)) ?? throw new InvalidOperationException($"'{rest}' can't be pulled.");
+                    refresh.IsRefreshing = true;
                     break;
                 case "run-work":
                     foreach (var work in PhoneState.EnqueuedWork)

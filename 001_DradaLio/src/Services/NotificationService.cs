@@ -17,14 +17,13 @@ using Xamarin.Essentials;
 namespace DradaLio.Services
 {
     /// <summary>
-    /// Keeps each member's notifications in the Notification table and refreshes them from the
-    /// server when asked to, or when the last refresh is older than <see cref="RefreshInterval"/>.
-    /// The time of the last refresh is kept per member in Preferences.
+    /// Keeps each member's notifications in the Notification table. Each fetch asks the server for
+    /// those after the member's last refresh, whose time is kept per member in Preferences; a
+    /// forced refresh asks for the full list, read flags included.
     /// </summary>
     public class NotificationService : INotificationService
     {
         private const int _getNotificationsSucceeded = 0;
-        private static readonly TimeSpan RefreshInterval = TimeSpan.FromMinutes(5);
 
         private readonly IApiService _apiService;
         private readonly SQLiteAsyncConnection _connection;
@@ -46,47 +45,47 @@ namespace DradaLio.Services
         }
 
         /// <summary>
-        /// The member's notifications, newest first. A refresh stores every notification the
-        /// server lists; a failed return code keeps the stored ones.
+        /// The member's notifications, newest first, after storing the ones the server lists: those
+        /// after the last refresh, or all of them when forceRefresh is set. A failed return code
+        /// keeps the stored ones and the time of the last refresh.
         /// </summary>
         public async Task<List<Notification>> FetchNotificationsAsync(string appRelease, string connectionToken, int memberId, bool forceRefresh = false)
         {
             var refreshKey = string.Format(SharedConstants.PreferenceKeys.NotificationsRefreshTimeStamp, memberId);
-            var lastRefresh = DateTimeOffset.TryParse(Preferences.Get(refreshKey, string.Empty), CultureInfo.InvariantCulture, DateTimeStyles.None, out var refreshedOn)
-                ? refreshedOn
-                : DateTimeOffset.MinValue;
+            var refreshedOn = DateTime.Now;
+            var lastRefresh = !forceRefresh && DateTime.TryParse(Preferences.Get(refreshKey, string.Empty), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var last)
+                ? last
+                : (DateTime?)null;
 
-            if (forceRefresh || DateTimeOffset.UtcNow - lastRefresh > RefreshInterval)
+            var response = await _apiService.GetNotifications(new NotificationListRequest
             {
-                var response = await _apiService.GetNotifications(new NotificationListRequest
-                {
-                    AppRelease = appRelease,
-                    ConnectionToken = connectionToken
-                });
+                AppRelease = appRelease,
+                ConnectionToken = connectionToken,
+                AfterNotification = lastRefresh
+            });
 
-                if (response.ReturnCode == _getNotificationsSucceeded)
-                {
-                    var notifications = response.Notifications
-                        .Select(n => new Notification
-                        {
-                            NotificationId = n.NotificationId,
-                            MemberId = memberId,
-                            NotificationTitle = n.NotificationTitle,
-                            Message = n.NotificationMessage,
-                            NotificationDate = n.When,
-                            IsRead = n.IsRead
-                        });
-
-                    await _connection.RunInTransactionAsync(db =>
+            if (response.ReturnCode == _getNotificationsSucceeded)
+            {
+                var notifications = response.Notifications
+                    .Select(n => new Notification
                     {
-                        foreach (var notification in notifications)
-                        {
-                            db.InsertOrReplace(notification);
-                        }
+                        NotificationId = n.NotificationId,
+                        MemberId = memberId,
+                        NotificationTitle = n.NotificationTitle,
+                        Message = n.NotificationMessage,
+                        NotificationDate = n.When,
+                        IsRead = n.IsRead
                     });
 
-                    Preferences.Set(refreshKey, DateTimeOffset.UtcNow.ToString("o", CultureInfo.InvariantCulture));
-                }
+                await _connection.RunInTransactionAsync(db =>
+                {
+                    foreach (var notification in notifications)
+                    {
+                        db.InsertOrReplace(notification);
+                    }
+                });
+
+                Preferences.Set(refreshKey, refreshedOn.ToString("o", CultureInfo.InvariantCulture));
             }
 
             return await _connection.Table<Notification>()

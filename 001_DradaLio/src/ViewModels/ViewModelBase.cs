@@ -126,8 +126,9 @@ namespace DradaLio.ViewModels
         {
         }
 
-        public virtual void OnAppearing()
+        public virtual async void OnAppearing()
         {
+            await UpdateNotificationCountAsync();
         }
 
         public virtual void OnDisappearing()
@@ -205,6 +206,28 @@ namespace DradaLio.ViewModels
         {
             RaisePropertyChanged(nameof(IsInternetAvailable));
             OnConnectivityChanged(e.ConnectionProfiles, e.NetworkAccess);
+        }
+
+        /// <summary>
+        /// Shows the member's unread notifications on the header bell; needs a logged-in member
+        /// and the server.
+        /// </summary>
+        private async Task UpdateNotificationCountAsync()
+        {
+            if (UserSession.UserProfile == null || !IsInternetAvailable || !UserSession.IsConnected)
+            {
+                return;
+            }
+
+            try
+            {
+                NotificationCount = await CoreServices.NotificationService.FetchNotificationCountAsync(UserSession.AppRelease,
+                    UserSession.ConnectionToken, UserSession.UserProfile.MemberID);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
         }
 
         /// <summary>
