@@ -79,6 +79,7 @@ namespace DradaLio
             containerRegistry.RegisterForNavigation<MainPage>();
             containerRegistry.RegisterForNavigation<HomePage>();
             containerRegistry.RegisterForNavigation<MyMealsPage>();
+            containerRegistry.RegisterForNavigation<MyMealsOptionsPage>();
             containerRegistry.RegisterForNavigation<ActiveAteHomePage>();
             containerRegistry.RegisterForNavigation<TrackingHomePage>();
             containerRegistry.RegisterForNavigation<MoreTabs>();

@@ -452,7 +452,8 @@ namespace DradaLio.ApiServer
                     foreach (var pool in entry.Pools)
                     {
                         var meals = pool.Value.Select(id => WireMeal(id, false)).Where(m => m != null).ToList();
-                        pools.Add(new { date = WireDate(date), mealType = pool.Key, meals, delivered });
+                        // The pools are the week's box of meals: delivered from the week's first day on.
+                        pools.Add(new { date = WireDate(date), mealType = pool.Key, meals, delivered = start <= DateTime.Today });
                     }
                 }
                 return Ok($"Menu for the week starting {start:yyyy-MM-dd}.", new

@@ -122,6 +122,14 @@ namespace DradaLio.Phone
                 }
             }
 
+            // A tap on a view whose template takes the taps (a card) lands on that part of the template.
+            var inner = screen.Visible(element, 0).Select(v => v.Element).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            if (inner != null)
+            {
+                inner.GestureRecognizers.OfType<TapGestureRecognizer>().ToList().ForEach(r => r.SendTapped(inner));
+                return;
+            }
+
             throw new InvalidOperationException($"'{Screen.TextOf(element) ?? element.GetType().Name}' can't be tapped.");
         }
 

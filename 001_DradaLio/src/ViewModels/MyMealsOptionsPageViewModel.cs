@@ -100,7 +100,7 @@ namespace DradaLio.ViewModels
             MealsHadArrow =  "\uF0DD";
             MealsHadVisible = false;
 
-            MealChoicesEnabled = false;
+            MealChoicesEnabled = true;
 
             RateMealCommand = new DelegateCommand<object>(RateMealCommandHandler);
             MealRatingVisible = true;
