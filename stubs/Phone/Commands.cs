@@ -55,7 +55,8 @@ namespace DradaLio.Phone
         }
 
         /// <summary>
-        /// The first visible element whose name, AutomationId or text is the target (exactly, then ignoring case).
+        /// The first visible element whose name, AutomationId or text is the target (exactly, then ignoring case), else
+        /// whose StyleId (a code-built page's name) is.
         /// </summary>
         public static Element Find(Screen screen, string target, Func<Element, bool> filter = null)
         {
@@ -64,6 +65,7 @@ namespace DradaLio.Phone
                 ?? elements.FirstOrDefault(e => Screen.TextOf(e) == target)
                 ?? elements.FirstOrDefault(e => string.Equals(Screen.TextOf(e)?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                 ?? elements.FirstOrDefault(e => e is Label l && l.FormattedText != null && l.FormattedText.Spans.Any(s => string.Equals(s.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase)))
+                ?? elements.FirstOrDefault(e => e.StyleId == target)
                 ?? throw new InvalidOperationException($"Nothing called '{target}' on the screen.");
         }
 
@@ -110,7 +112,8 @@ namespace DradaLio.Phone
                     return;
                 }
 
-                if (screen.TryGetItem(e, out var item, out var list) && list is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+                // The item is selected where the walk leaves its view, so a tappable view inside it takes the tap first.
+                if (screen.TryGetItem(e, out var item, out var list) && !screen.TryGetItem(e.Parent, out _, out _) && list is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
                 {
                     selectable.SelectedItem = item;
                     return;
@@ -119,6 +122,19 @@ namespace DradaLio.Phone
                 if (e is Page)
                 {
                     break;
+                }
+            }
+
+            // A view that takes no tap passes it to the nearest tappable view in or around it: a card's face, a clear
+            // button laid over a label.
+            for (var around = element; around != null && !(around is Page); around = around.Parent)
+            {
+                var inner = screen.Visible(around, 0).Select(v => v.Element).Skip(1)
+                    .FirstOrDefault(v => v is Button || (v is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()));
+                if (inner != null)
+                {
+                    Tap(screen, inner);
+                    return;
                 }
             }
 
@@ -137,7 +153,16 @@ namespace DradaLio.Phone
         private static void Pick(Screen screen, string rest)
         {
             var (target, itemText) = Split(rest);
-            var element = Find(screen, target);
+            Element element = null;
+            // A picker may be named by its title or shown item, several words long: the longest leading words that do.
+            for (var space = rest.LastIndexOf(' '); element == null && space > 0; space = rest.LastIndexOf(' ', space - 1))
+            {
+                (target, itemText) = (rest.Substring(0, space), rest.Substring(space + 1));
+                element = screen.Visible(screen.Page, 0).Select(e => e.Element).OfType<Picker>().FirstOrDefault(p => p.Title == target || Screen.TextOf(p) == target);
+            }
+
+            (target, itemText) = element == null ? Split(rest) : (target, itemText);
+            element = element ?? Find(screen, target);
             if (element is Picker picker)
             {
                 var index = picker.Items.IndexOf(itemText);
