@@ -99,6 +99,9 @@ namespace DradaLio
             containerRegistry.RegisterForNavigation<WeightLossWaistPage>();
             containerRegistry.RegisterForNavigation<WeightLossPhotosPage>();
             containerRegistry.RegisterForNavigation<WeightLossResultsSummaryPage>();
+            containerRegistry.RegisterForNavigation<WeightLossBirthPage>();
+            containerRegistry.RegisterForNavigation<WeightLossResultsPage>();
+            containerRegistry.RegisterForNavigation<WeightLossUpdatePage>();
             containerRegistry.RegisterForNavigation<MovementProgramPage>();
             containerRegistry.RegisterForNavigation<MovementProgramWorkoutListPage>();
             containerRegistry.RegisterForNavigation<MovementProgramWorkoutPage>();

@@ -4,7 +4,7 @@ using Plugin.Media.Abstractions;
 namespace DradaLio.Events
 {
     /// <summary>
-    /// Carries the birth year that was found to be under age.
+    /// Carries the age that the entered birth year gives; the birth page shows its disclaimer under 18.
     /// </summary>
     public class UnderAgeBirthYearEvent : PubSubEvent<int>
     {

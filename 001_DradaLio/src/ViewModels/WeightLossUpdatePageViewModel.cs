@@ -49,17 +49,20 @@ namespace DradaLio.ViewModels
         private readonly IWaistMeasurementDataStore waistDataStore;
         private readonly IPhotoDetailDataStore photoDataStore;
         private readonly IWeightLossProgressDetailDataStore progressDataStore;
+        private readonly INoteDataStore noteDataStore;
         private readonly IPhotoService _photoService;
 
         public WeightLossUpdatePageViewModel(ICoreServices coreServices, IWeightMeasurementDataStore weightDataStore,
             IWaistMeasurementDataStore waistDataStore, IPhotoDetailDataStore photoDataStore,
-            IWeightLossProgressDetailDataStore progressDataStore, IPhotoService photoService) : base(coreServices)
+            IWeightLossProgressDetailDataStore progressDataStore, IPhotoService photoService,
+            INoteDataStore noteDataStore) : base(coreServices)
         {
             this.coreServices = coreServices;
             this.weightDataStore = weightDataStore;
             this.waistDataStore = waistDataStore;
             this.photoDataStore = photoDataStore;
             this.progressDataStore = progressDataStore;
+            this.noteDataStore = noteDataStore;
             _photoService = photoService;
             // Photos arrive through events published after capture, not as return values of
             // TakePhoto.
@@ -78,6 +81,7 @@ namespace DradaLio.ViewModels
                 await SaveWeight();
                 await SaveWaist();
                 await SavePhotos();
+                await SaveNote();
                 await UploadWeightProgress();
                 await NavigateNext();
             });
@@ -85,6 +89,20 @@ namespace DradaLio.ViewModels
             // Not awaited, so the selections are filled in after the constructor returns.
             LoadWeight();
             LoadWaist();
+        }
+
+        /// <summary>
+        /// The notes editor's text, saved as a Note before the upload sends the latest one.
+        /// </summary>
+        public string NoteText { get; set; }
+
+        /// <summary>
+        /// The widest of the front and side photo grids, kept by the page as they are sized.
+        /// </summary>
+        public double FrontAndSidePhotoGridWidth
+        {
+            get => frontAndSidePhotoGridWidth;
+            set => SetProperty(ref frontAndSidePhotoGridWidth, value);
         }
 
         public string NotesEditorPlaceholderText =>
@@ -306,6 +324,13 @@ namespace DradaLio.ViewModels
             await progressDataStore.AddAsync(progress);
         }
 
+        private async Task SaveNote()
+        {
+            if (string.IsNullOrEmpty(NoteText)) return;
+
+            await noteDataStore.AddAsync(new Note { Id = MemberId, Text = NoteText });
+        }
+
         private async Task SavePhotos()
         {
             // Each photo is stored only if one was taken on this visit. The two are independent,
@@ -345,6 +370,7 @@ namespace DradaLio.ViewModels
         private bool frontPhotoVisible;
         private string sidePhotoPath;
         private bool sidePhotoVisible;
+        private double frontAndSidePhotoGridWidth;
 
         /// <summary>
         /// As a struct, an unset selection is the default value: Text null, Value 0.

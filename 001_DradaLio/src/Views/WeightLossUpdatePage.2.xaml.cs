@@ -21,6 +21,17 @@ public partial class WeightLossUpdatePage : BasePage
     
 
     /// <summary>
+    /// Keeps the typed note on the view model, which saves it and sends it with the weigh-in.
+    /// </summary>
+    private void Editor_TextChanged(object sender, TextChangedEventArgs e)
+    {
+        if (BindingContext is WeightLossUpdatePageViewModel viewmodel)
+        {
+            viewmodel.NoteText = e.NewTextValue;
+        }
+    }
+
+    /// <summary>
     /// Only ever raises FrontAndSidePhotoGridWidth, never lowers it, so both photo areas share the
     /// widest width seen so far. Example: front 150 then side 180 gives 180.
     /// </summary>

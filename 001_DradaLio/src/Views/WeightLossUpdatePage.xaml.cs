@@ -4,6 +4,7 @@ using DradaLio.Resources;
 using DradaLio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
+using Xamarin.Forms.Xaml;
 
 namespace DradaLio.Views
 {
