@@ -80,6 +80,7 @@ namespace DradaLio
             containerRegistry.RegisterForNavigation<HomePage>();
             containerRegistry.RegisterForNavigation<MyMealsPage>();
             containerRegistry.RegisterForNavigation<ActiveAteHomePage>();
+            containerRegistry.RegisterForNavigation<ActiveAteQuestionsPage>();
             containerRegistry.RegisterForNavigation<TrackingHomePage>();
             containerRegistry.RegisterForNavigation<MoreTabs>();
             containerRegistry.RegisterForNavigation<CartPage>();

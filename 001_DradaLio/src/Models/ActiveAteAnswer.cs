@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Input;
 
 using SQLite;
 using SQLiteNetExtensions.Attributes;
@@ -42,5 +43,39 @@ namespace DradaLio.Models
         public string FormattedAnswerTextHidden { get; internal set; }
 
         public bool IsEndAnswer { get; set; }
+
+        /// <summary>
+        /// The text the questions page shows for this answer.
+        /// </summary>
+        [Ignore]
+        public string Content { get; set; }
+
+        /// <summary>
+        /// The state of the answer's button on the questions page; it becomes HasAnswerBeenChosen
+        /// when the member moves on from the question.
+        /// </summary>
+        [Ignore]
+        public bool IsSelected { get; set; }
+
+        [Ignore]
+        public Xamarin.Forms.Color CheckboxColor { get; set; } = Xamarin.Forms.Color.Default;
+
+        [Ignore]
+        public Xamarin.Forms.Color UncheckedColor { get; set; } = Xamarin.Forms.Color.Default;
+
+        [Ignore]
+        public Xamarin.Forms.Color FontColor { get; set; } = Xamarin.Forms.Color.Default;
+
+        [Ignore]
+        public bool MultipleAnsIsVisible { get; set; }
+
+        [Ignore]
+        public bool SingleAnsIsVisible { get; set; }
+
+        /// <summary>
+        /// Run when the answer's button is checked or unchecked.
+        /// </summary>
+        [Ignore]
+        public ICommand AnswerTypeCommand { get; set; }
     }
 }
