@@ -87,6 +87,7 @@ namespace DradaLio
             containerRegistry.RegisterForNavigation<MyMealsPage>();
             containerRegistry.RegisterForNavigation<MyMealsOptionsPage>();
             containerRegistry.RegisterForNavigation<ActiveAteHomePage>();
+            containerRegistry.RegisterForNavigation<ActiveAteQuestionsPage>();
             containerRegistry.RegisterForNavigation<TrackingHomePage>();
             containerRegistry.RegisterForNavigation<MoreTabs>();
             containerRegistry.RegisterForNavigation<CartPage>();
