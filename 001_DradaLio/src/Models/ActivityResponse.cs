@@ -3,8 +3,8 @@ using System.ComponentModel;
 namespace DradaLio.Models
 {
     /// <summary>
-    /// How a workout felt. Stored as its int, where 0 means no answer; the description is the
-    /// text sent to the server.
+    /// How a workout felt, or (3 to 5, ImproveTrainingPage) why it was not finished. Stored as its
+    /// int, where 0 means no answer; the description is the text sent to the server.
     /// </summary>
     public enum ActivityResponse
     {
@@ -18,6 +18,12 @@ namespace DradaLio.Models
         JustRight = 2,
 
         [Description("Too Hard")]
-        TooHard = 3
+        TooHard = 3,
+
+        [Description("No Time")]
+        NoTime = 4,
+
+        [Description("Just Looking")]
+        JustLooking = 5
     }
 }
