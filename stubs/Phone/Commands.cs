@@ -110,7 +110,7 @@ namespace DradaLio.Phone
                     return;
                 }
 
-                if (screen.TryGetItem(e, out var item, out var list) && list is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+                if (screen.TryGetItem(e, out var item, out var list) && e.Parent == list && list is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
                 {
                     selectable.SelectedItem = item;
                     return;
@@ -120,6 +120,14 @@ namespace DradaLio.Phone
                 {
                     break;
                 }
+            }
+
+            // A control whose tap area is inside its own template (a card): the finger lands on that area.
+            var inner = screen.Visible(element, 0).Select(v => v.Element).OfType<View>().FirstOrDefault(v => v != element && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            if (inner != null)
+            {
+                Tap(screen, inner);
+                return;
             }
 
             throw new InvalidOperationException($"'{Screen.TextOf(element) ?? element.GetType().Name}' can't be tapped.");

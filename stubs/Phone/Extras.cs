@@ -55,7 +55,8 @@ namespace DradaLio.Phone
                     foreach (var work in PhoneState.EnqueuedWork)
                     {
                         var worker = (Worker)Activator.CreateInstance(work.Value.WorkerType, Application.Context, new WorkerParameters());
-                        Console.Out.WriteLine($"work {work.Key}: {worker.DoWork()}");
+                        // WorkManager runs DoWork on a background thread, not the main one.
+                        Console.Out.WriteLine($"work {work.Key}: {System.Threading.Tasks.Task.Run(() => worker.DoWork()).Result}");
                     }
 
                     break;
