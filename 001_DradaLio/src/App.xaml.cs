@@ -96,6 +96,8 @@ namespace DradaLio
             containerRegistry.RegisterForNavigation<ContactUsPage>();
             containerRegistry.RegisterForNavigation<ProgressGalleryPage>();
             containerRegistry.RegisterForNavigation<ActiveAteProgressGalleryPage>();
+            containerRegistry.RegisterForNavigation<ActiveAteActivityTrackerResultsPage>();
+            containerRegistry.RegisterForNavigation<AddCustomActivityPage>();
             containerRegistry.RegisterForNavigation<NotificationListPage>();
             containerRegistry.RegisterForNavigation<NotificationMessagePage>();
             containerRegistry.RegisterForNavigation<MyMealsRatingsPage>();

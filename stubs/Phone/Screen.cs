@@ -302,8 +302,9 @@ namespace DradaLio.Phone
 
             var content = template?.CreateContent();
             var view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = (content as TextCell)?.Text ?? item?.ToString() };
-            view.Parent = list;
+            // As Forms' item holders do: the item first, so the view never takes the list's context.
             view.BindingContext = item;
+            view.Parent = list;
             return view;
         }
 

@@ -170,9 +170,11 @@ namespace DradaLio.ViewModels
         /// </summary>
         private async Task<bool> PopulateCustomCompletedList()
         {
+            // Cleared after the query, so overlapping refreshes do not both fill the list.
+            var memberActivities = await this._activityCompletedRepository.GetAllWithFilterAsync<ActivityCompleted>(a => a.MemberId == UserSession.UserProfile.MemberID);
             ActivityCustomCompletedWorkoutsList.Clear();
 
-            foreach (var activityCompletedRecord in (await this._activityCompletedRepository.GetAllWithFilterAsync<ActivityCompleted>(a => a.MemberId == UserSession.UserProfile.MemberID)).Where(b => b.WeekNumber == this.GlobalSelectedWkNumber).Where(c => c.ActivityType == "CUSTOM_ACTIVITY").Where(d => d.HasProgressedProgram == false))
+            foreach (var activityCompletedRecord in memberActivities.Where(b => b.WeekNumber == this.GlobalSelectedWkNumber).Where(c => c.ActivityType == "CUSTOM_ACTIVITY").Where(d => d.HasProgressedProgram == false))
             {
                 ActivityCompletedWorkout thisActivity = new ActivityCompletedWorkout
                 {
@@ -206,9 +208,11 @@ namespace DradaLio.ViewModels
         /// </summary>
         private async Task<bool> PopulateMicrowaveMovesCompletedList()
         {
+            // Cleared after the query, so overlapping refreshes do not both fill the list.
+            var memberActivities = await this._activityCompletedRepository.GetAllWithFilterAsync<ActivityCompleted>(a => a.MemberId == UserSession.UserProfile.MemberID);
             MicrowaveMovesCompletedWorkoutsList.Clear();
 
-            foreach (var activityCompletedRecord in (await this._activityCompletedRepository.GetAllWithFilterAsync<ActivityCompleted>(a => a.MemberId == UserSession.UserProfile.MemberID)).Where(b => b.WeekNumber == this.GlobalSelectedWkNumber).Where(c => c.ActivityType == "MICROWAVE_MOVES").Where(d => d.HasProgressedProgram == false).Where(e => e.IsCompleted == true))
+            foreach (var activityCompletedRecord in memberActivities.Where(b => b.WeekNumber == this.GlobalSelectedWkNumber).Where(c => c.ActivityType == "MICROWAVE_MOVES").Where(d => d.HasProgressedProgram == false).Where(e => e.IsCompleted == true))
             {
 
 
@@ -245,9 +249,11 @@ namespace DradaLio.ViewModels
         /// </summary>
         private async Task<bool> PopulateActivityCompletedList()
         {
+            // Cleared after the query, so overlapping refreshes do not both fill the list.
+            var memberActivities = await this._activityCompletedRepository.GetAllWithFilterAsync<ActivityCompleted>(a => a.MemberId == UserSession.UserProfile.MemberID);
             ActivityCompletedWorkoutsList.Clear();
 
-            foreach (var activityCompletedRecord in (await this._activityCompletedRepository.GetAllWithFilterAsync<ActivityCompleted>(a => a.MemberId == UserSession.UserProfile.MemberID)).Where(b => b.OriginalWeekNumber == this.GlobalSelectedWkNumber).Where(c => c.ActivityType == "MOVEMENT_PROGRAM_WORKOUT").Where(d => d.HasProgressedProgram == false).Where(e => e.IsCompleted == true))
+            foreach (var activityCompletedRecord in memberActivities.Where(b => b.OriginalWeekNumber == this.GlobalSelectedWkNumber).Where(c => c.ActivityType == "MOVEMENT_PROGRAM_WORKOUT").Where(d => d.HasProgressedProgram == false).Where(e => e.IsCompleted == true))
             {
                 ActivityCompletedWorkout thisActivity = new ActivityCompletedWorkout
                 {
@@ -421,10 +427,11 @@ namespace DradaLio.ViewModels
             {
                 // First, refresh the database from current answered activity questions
                 await UserSession.UpdateActiveAteCurrentWeek(UserSession.UserProfile.MemberID.ToString());
-                // make sure the scroll view is clear
-                WeekSelectorList.Clear();
-
                 var listOfWeeks = await _movementProgramWeekRepository.GetAllWithFilterAsync<MovementProgramWeek>(a => a.MemberId == UserSession.UserProfile.MemberID);
+
+                // make sure the scroll view is clear; after the last await, so overlapping loads
+                // (appearing and tab activation) do not both fill it
+                WeekSelectorList.Clear();
 
                 // A value of 0 means no week is flagged as current.
                 int currentWeekMProgWeekId = listOfWeeks.Where(wk => wk.IsCurrentWeek == true).Select(bb => bb.WeekNumber).FirstOrDefault();

@@ -429,15 +429,13 @@ namespace DradaLio.ViewModels
 				ShowSaveSection = true;
 				CloseBtnVisible = true;
 			}
-			// Reads the category after GenerateFullSelection has set it to CUSTOM.
 			return string.IsNullOrWhiteSpace(_selectedCategory);
 		}
 
 		private string GenerateFullSelection()
 		{
-			// Every call overwrites the category with CUSTOM. Any value from SaveCategory is
-			// replaced, so the stored record and the API request carry CUSTOM.
-			_selectedCategory = "CUSTOM";
+			// With no category saved, the activity is filed under CUSTOM.
+			_selectedCategory = string.IsNullOrWhiteSpace(_selectedCategory) ? "CUSTOM" : _selectedCategory;
 			StringBuilder finalStrBuilder = new StringBuilder();
 			// Example: time "30 min", activity "Yoga" gives "30 min. - CUSTOM - Yoga".
 			finalStrBuilder.Append(string.IsNullOrWhiteSpace(_selectedTime) ? string.Empty : _selectedTime + ". - ");
