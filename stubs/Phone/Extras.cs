@@ -1,6 +1,6 @@
 // The phone lines that stand for the rest of the device: the camera's photo, the end of playing media, Firebase's
 // token and pushed messages, tapping a posted notification, WorkManager running its enqueued work, and the push
-// hub's registrations.
+// hub's registrations, and a developer opening a registered page by name.
 // "pull TARGET": the user pulls down the list TARGET, whose RefreshView then refreshes.
 using System;
 using System.Collections.Generic;
@@ -10,6 +10,8 @@ using AndroidX.Work;
 using DradaLio.Droid;
 using Firebase.Messaging;
 using Plugin.Media;
+using Prism;
+using Prism.Navigation;
 using WindowsAzure.Messaging;
 using Xamarin.CommunityToolkit.UI.Views;
 
@@ -55,6 +57,12 @@ namespace DradaLio.Phone
                 case "pull":
                     var refresh = Screen.FindParent<Xamarin.Forms.RefreshView>(Commands.Find(screen, rest)) ?? throw new InvalidOperationException($"'{rest}' can't be pulled.");
                     refresh.IsRefreshing = true;
+                    break;
+                case "navigate":
+                    // A developer opening a registered page by name through the app's navigation service, for pages
+                    // that nothing in the app leads to.
+                    var navigation = (INavigationService)PrismApplicationBase.Current.Container.Resolve(typeof(INavigationService));
+                    _ = navigation.NavigateAsync(rest);
                     break;
                 case "run-work":
                     foreach (var work in PhoneState.EnqueuedWork)

@@ -109,21 +109,20 @@ namespace DradaLio.Tests
         }
 
         /// <summary>
-        /// Nothing in the app opens FormingHealthyHabitsPage, so the phone checks the stored cards' rows it reads.
+        /// Nothing in the app opens these two pages: the phone opens them by their registered names.
         /// </summary>
         [Fact]
-        public async Task LoginStoresTheHealthyHabitCardsWithTheirLinks()
+        public async Task HealthyHabitsCardsOpenTheirLinksAndTermsShowTheServersText()
         {
             await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
             using (var phone = new PhoneRun(server.Url))
             {
-                phone.Run(PhoneRun.LogInSingle);
+                var habit = server.State.HealthyHabits.First();
+                phone.Run(PhoneRun.LogInSingle, new[] { "navigate FormingHealthyHabitsPage", $"tap {habit.Description}", "back", "navigate TermsAndConditionsPage" });
 
-                using (var db = phone.OpenDatabase())
-                {
-                    var stored = db.Table<HealthyHabit>().ToList().Select(h => h.Name + " " + h.CardLink);
-                    Assert.Equal(server.State.HealthyHabits.Select(h => h.Name + " " + h.CardLink), stored);
-                }
+                Assert.Contains($"opened: {habit.CardLink}", phone.Screens[PhoneRun.LogInSingle.Length + 2]);
+                Assert.Contains("== TermsAndConditionsPage:", phone.LastScreen);
+                Assert.Contains(System.Text.RegularExpressions.Regex.Replace(server.State.Disclaimers["TermsAndConditions"], "<[^>]+>", string.Empty).Substring(0, 30), phone.LastScreen);
             }
         }
 
