@@ -16,7 +16,7 @@ namespace DradaLio.Phone
 {
     public partial class Device
     {
-        private static readonly TimeSpan QuietPeriod = TimeSpan.FromMilliseconds(400);
+        private static readonly TimeSpan QuietPeriod = TimeSpan.FromMilliseconds(700);
         private static readonly TimeSpan TimerHorizon = TimeSpan.FromSeconds(3);
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(30);
         private static int _requestsInFlight;
