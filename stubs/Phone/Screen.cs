@@ -90,6 +90,8 @@ namespace DradaLio.Phone
                 _out.WriteLine($"notification: {notification.ContentTitle} | {notification.ContentText}");
             }
 
+            // A blank line ends each screen.
+            _out.WriteLine();
             lock (Microsoft.AppCenter.Crashes.Crashes.TrackedErrors)
             {
                 // What the app reported to its crash service: the user does not see it, the developer does.

@@ -40,21 +40,22 @@ namespace DradaLio.Tests
                     server.State.Plans["classic"].ForEach(p => p.Pools.Clear());
                 }
 
-                phone.Run(PhoneRun.LogInSingle, new[] { "tab My Menu", $"tap {DayLetter(today.AddDays(1))}", $"tap {DayLetter(today.AddDays(-1))}", "tap CurrentDayTitleAndToggleArrow" });
+                var breakfastToday = BreakfastOn(server, today);
+                var lines = PhoneRun.LogInSingle.Concat(new[] { "tab My Menu", $"tap {DayLetter(today.AddDays(1))}", $"tap {DayLetter(today.AddDays(-1))}", $"tap {DayLetter(today)}", "tap CurrentDayTitleAndToggleArrow" }).ToArray();
+                phone.Run(lines, () =>
+                {
+                    lock (server.State.Sync)
+                    {
+                        server.State.Plans["classic"].First(p => p.Day == today.DayOfWeek.ToString()).Breakfast = 104;
+                    }
+                }, new[] { "tap RefreshButton" });
 
-                Assert.Contains(BreakfastOn(server, today), Screen(phone, "tab My Menu"));
+                Assert.Contains(breakfastToday, Screen(phone, "tab My Menu"));
                 Assert.Contains("Label CurrentDayTitle: Tomorrow", Screen(phone, $"tap {DayLetter(today.AddDays(1))}"));
                 Assert.Contains(BreakfastOn(server, today.AddDays(1)), Screen(phone, $"tap {DayLetter(today.AddDays(1))}"));
                 Assert.Contains("You have no meals delivered for this day.", Screen(phone, $"tap {DayLetter(today.AddDays(-1))}"));
-                Assert.DoesNotContain("MyMealsDaySelectorCollectionView", phone.LastScreen);
-
-                lock (server.State.Sync)
-                {
-                    server.State.Plans["classic"].First(p => p.Day == today.DayOfWeek.ToString()).Breakfast = 104;
-                }
-
-                phone.Run("tab My Menu", "tap RefreshButton");
-
+                Assert.DoesNotContain("MyMealsDaySelectorCollectionView", Screen(phone, "tap CurrentDayTitleAndToggleArrow"));
+                Assert.DoesNotContain("Banana Bread", Screen(phone, "tap CurrentDayTitleAndToggleArrow"));
                 Assert.Contains("Banana Bread", phone.LastScreen);
             }
         }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -64,11 +66,16 @@ namespace DradaLio.Tests
 
         public string Run(params IEnumerable<string>[] lineGroups) => Run(lineGroups.SelectMany(group => group).ToArray());
 
-        public string Run(params string[] lines)
+        public string Run(params string[] lines) => Run(lines, null, Array.Empty<string>());
+
+        /// <summary>
+        /// Runs the lines; once the phone shows the screen after the last of them, makes the change (on the
+        /// server, say) and runs the rest.
+        /// </summary>
+        public string Run(string[] lines, Action change, string[] rest)
         {
-            var root = RepositoryRoot;
             var configuration = AppContext.BaseDirectory.Contains($"{Path.DirectorySeparatorChar}Release{Path.DirectorySeparatorChar}") ? "Release" : "Debug";
-            var phone = Path.Combine(root, "stubs", "Phone", "bin", configuration, "net10.0", "Phone.dll");
+            var phone = Path.Combine(RepositoryRoot, "stubs", "Phone", "bin", configuration, "net10.0", "Phone.dll");
             var start = new ProcessStartInfo("dotnet", $"\"{phone}\" --data \"{DataDirectory}\" --assets \"{AssetsDirectory}\"")
             {
                 RedirectStandardInput = true,
@@ -76,18 +83,41 @@ namespace DradaLio.Tests
                 RedirectStandardError = true,
                 UseShellExecute = false,
             };
+            var output = new StringBuilder();
+            var screens = 0;
             using (var process = Process.Start(start))
             {
-                var error = process.StandardError.ReadToEndAsync();
-                foreach (var line in lines.Append("quit"))
+                process.OutputDataReceived += (sender, e) =>
                 {
-                    process.StandardInput.WriteLine(line);
+                    lock (output)
+                    {
+                        output.AppendLine(e.Data);
+                        screens += e.Data?.Length == 0 ? 1 : 0;
+                        Monitor.PulseAll(output);
+                    }
+                };
+                process.BeginOutputReadLine();
+                var error = process.StandardError.ReadToEndAsync();
+                lines.ToList().ForEach(process.StandardInput.WriteLine);
+                if (change != null)
+                {
+                    process.StandardInput.Flush();
+                    lock (output)
+                    {
+                        while (screens <= lines.Length)
+                        {
+                            Assert.True(Monitor.Wait(output, 180000), "The phone did not show the screen.");
+                        }
+                    }
+
+                    change();
                 }
 
+                rest.Append("quit").ToList().ForEach(process.StandardInput.WriteLine);
                 process.StandardInput.Close();
-                Output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(180000), "The phone did not quit.");
-                Output += error.Result.Length == 0 ? string.Empty : "\n[stderr]\n" + error.Result;
+                process.WaitForExit();
+                Output = output + (error.Result.Length == 0 ? string.Empty : "\n[stderr]\n" + error.Result);
             }
 
             return Output;
