@@ -192,8 +192,9 @@ namespace DradaLio.Phone
         private static void Set(Screen screen, string rest)
         {
             var (target, number) = Split(rest);
-            var element = Find(screen, target, e => e.GetType().GetProperty("Value") != null);
-            var value = element.GetType().GetProperty("Value");
+            // A slider or number box takes a value; a segmented control the index of the segment chosen.
+            var element = Find(screen, target, e => (e.GetType().GetProperty("Value") ?? e.GetType().GetProperty("SelectedIndex")) != null);
+            var value = element.GetType().GetProperty("Value") ?? element.GetType().GetProperty("SelectedIndex");
             var type = Nullable.GetUnderlyingType(value.PropertyType) ?? value.PropertyType;
             var parsed = double.Parse(number, CultureInfo.InvariantCulture);
             value.SetValue(element, type == typeof(object) ? parsed : Convert.ChangeType(parsed, type, CultureInfo.InvariantCulture));
