@@ -18,18 +18,5 @@ namespace DradaLio.ViewModels
         public ICommand OpenWeightTrackingCommand { get; }
 
         public ICommand OpenActiveAteCommand { get; }
-
-        /// <summary>
-        /// Each time the tab shows, the header's bell counts the member's unread notifications.
-        /// </summary>
-        protected override async void RaiseIsActiveChanged()
-        {
-            base.RaiseIsActiveChanged();
-            if (IsActive && UserSession.UserProfile != null)
-            {
-                NotificationCount = await CoreServices.NotificationService.FetchNotificationCountAsync(
-                    UserSession.AppRelease, UserSession.ConnectionToken, UserSession.UserProfile.MemberID);
-            }
-        }
     }
 }
