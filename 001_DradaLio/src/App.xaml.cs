@@ -1,3 +1,4 @@
+using DradaLio.Converters;
 using DradaLio.Services;
 using DradaLio.Services.Api;
 using DradaLio.Services.Data;
@@ -27,6 +28,7 @@ namespace DradaLio
         protected override async void OnInitialized()
         {
             InitializeComponent();
+            Resources.Add("RateButtonTextValueConverter", new MealRateButtonTextValueConverter(Container.Resolve<IMealRatingDataStore>()));
 
             // A tapped push notification (MainActivity.OnNewIntent) opens the notifications list
             // over the page on screen; its back returns there.

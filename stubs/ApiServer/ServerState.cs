@@ -221,7 +221,7 @@ namespace DradaLio.ApiServer
         public string LinkThumbnail { get; set; }
     }
 
-    /// <summary>One weekday of a weekly plan; Pools maps a meal type (Dinner, LiteMeal, ...) to meal ids.</summary>
+    /// <summary>One weekday of a weekly plan; Pools maps a meal type (Dinner, Lite Meal, Soup, Dessert, ...) to meal ids.</summary>
     public class PlanDay
     {
         public string Day { get; set; }

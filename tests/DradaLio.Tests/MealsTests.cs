@@ -87,18 +87,25 @@ namespace DradaLio.Tests
             await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
             using (var phone = new PhoneRun(server.Url))
             {
-                phone.Run(PhoneRun.LogInSingle, OpenDinnerOptions, new[] { "tap Select meal", "tap RateSelectedDinnerButton", "set MealRatingRangeSlider 8", "tap Rate Meal", "show", "show", "show", "show", "show" });
+                phone.Run(PhoneRun.LogInSingle, OpenDinnerOptions, new[] { "tap Select meal", "tap RateSelectedDinnerButton", "set MealRatingRangeSlider 8", "tap Rate Meal", "show", "show", "show", "show", "show",
+                    "tap Swap", "tap RateSelectedDinnerButton", "set MealRatingRangeSlider 6", "tap Rate Meal", "show", "show", "show", "show", "show" });
 
                 Assert.Contains("Thanks for your rating!", Screen(phone, "tap Rate Meal"));
-                Assert.Contains("== MyMealsPage:", phone.LastScreen);
-                Assert.Contains("Button RateSelectedDinnerButton: Rate (disabled)", phone.LastScreen);
+                Assert.Contains("Label: Desserts", Screen(phone, "tab My Menu"));
+                Assert.Contains("Image: WhatsFor_Desserts.jpg", Screen(phone, "tab My Menu"));
+                var myMenu = phone.Screens[Array.FindIndex(phone.Screens, s => s.StartsWith("tap Swap")) - 1];
+                Assert.Contains("== MyMealsPage:", myMenu);
+                Assert.Contains("Button RateSelectedDinnerButton: Rated: 8/10 (disabled)", myMenu);
+                Assert.Contains("== MyMealsOptionsPage:", phone.LastScreen);
+                Assert.Contains("Button RateSelectedDinnerButton: Rated: 6/10 (disabled)", phone.LastScreen);
                 using (var db = phone.OpenDatabase())
                 {
-                    var rating = Assert.Single(db.Query<Models.MealRating>("SELECT * FROM MealRating"));
-                    Assert.Equal(8, rating.Rating);
+                    var ratings = db.Query<Models.MealRating>("SELECT * FROM MealRating ORDER BY Rating DESC");
+                    Assert.Equal(new int?[] { 8, 6 }, ratings.Select(r => r.Rating));
                     lock (server.State.Sync)
                     {
-                        Assert.Equal(8, server.State.AllMembers.First(m => m.MemberID == 1001).Ratings[rating.MealId]);
+                        var member = server.State.AllMembers.First(m => m.MemberID == 1001);
+                        Assert.Equal(new[] { 8, 6 }, ratings.Select(r => member.Ratings[r.MealId]));
                     }
                 }
             }

@@ -15,12 +15,19 @@ namespace DradaLio.Tests
             await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
             using (var phone = new PhoneRun(server.Url))
             {
+                lock (server.State.Sync)
+                {
+                    Sam(server).Notifications.Single(n => n.Id == 1).When = DateTime.Today.AddDays(-1).AddHours(14).AddMinutes(5);
+                }
+
                 phone.Run(PhoneRun.LogInSingle, new[] { "tap HeaderButton", "tap Delivery today", "tap ShareButton", "back", "back" });
 
                 Assert.Contains("Button HeaderButton: Notifications (2)", phone.Screens[3]);
                 var list = phone.Screens[4];
                 Assert.Contains("== NotificationListPage: Your Messages ==", list);
                 Assert.Contains("Label: Delivery today", list);
+                Assert.Contains("Label: 14:05", list);
+                Assert.Contains("Label: 14:05", phone.Screens[5]);
                 Assert.Contains("Label: New menu", list);
                 Assert.Contains("Label: Weigh-in due", list);
                 Assert.Contains("== NotificationMessagePage:", phone.Screens[5]);

@@ -15,7 +15,7 @@ namespace DradaLio.Tests
             listener.Stop();
             using (var phone = new PhoneRun($"http://127.0.0.1:{closedPort}"))
             {
-                phone.Run("type UserNameInput someone@example.com", "type PasswordInput secret");
+                phone.Run("type UserNameInput someone@example.com", "type PasswordInput secret", "answer OK", "network off");
 
                 var start = phone.Screens[0];
                 Assert.Contains("== LoginPage: Login ==", start);
@@ -27,6 +27,8 @@ namespace DradaLio.Tests
                 Assert.Contains("Entry UserNameInput: someone@example.com", phone.LastScreen);
                 Assert.Contains("Entry PasswordInput: ••••••", phone.LastScreen);
                 Assert.Contains("Button LoginButton: Log in (disabled)", phone.LastScreen);
+                Assert.Contains("alert: Offline mode", phone.LastScreen);
+                Assert.DoesNotContain("Online mode", phone.LastScreen);
             }
         }
     }

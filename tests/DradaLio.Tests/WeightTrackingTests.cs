@@ -102,20 +102,22 @@ namespace DradaLio.Tests
             {
                 phone.Run(PhoneRun.LogInSingle, OpenWeightTracking, WizardToPhotos, new[]
                 {
-                    "tap Skip", "tap WeightTrackerTitleAndToggle", "tap Update", "pick 80.0 kg 78.0 kg", "type NotesEditor Feeling lighter", "tap Submit Update"
+                    "tap Skip", "tap WeightTrackerTitleAndToggle", "tap Update", "pick 80.0 kg 78.0 kg", "type NotesEditor Feeling lighter", "tap Submit Update",
+                    "tap Back to Weight Tracker", "tap WeightTrackerTitleAndToggle", "tap Update", "pick 78.0 kg 77.5 kg", "tap Submit Update"
                 });
 
                 Assert.Contains("== WeightLossResultsSummaryPage:", phone.LastScreen);
                 lock (server.State.Sync)
                 {
-                    var entry = Single(server).WeightProgress.Last();
-                    Assert.Equal((78m, "Feeling lighter"), (entry.WeightKG, entry.Notes));
-                    Assert.Contains(entry.ProgressMessage, phone.LastScreen);
+                    var entries = Single(server).WeightProgress;
+                    Assert.Equal((78m, "Feeling lighter"), (entries[^2].WeightKG, entries[^2].Notes));
+                    Assert.Equal((77.5m, ""), (entries[^1].WeightKG, entries[^1].Notes));
+                    Assert.Contains(entries[^1].ProgressMessage, phone.LastScreen);
                 }
 
                 using (var db = phone.OpenDatabase())
                 {
-                    Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from WeightLossProgressDetail where Id = '1001'"));
+                    Assert.Equal(2, db.ExecuteScalar<int>("select count(*) from WeightLossProgressDetail where Id = '1001'"));
                 }
             }
         }

@@ -75,12 +75,14 @@ namespace DradaLio.Tests
             using (var phone = new PhoneRun(server.Url))
             {
                 phone.Run(PhoneRun.LogInSingle, new[] { "tab ActiveATE", "tap MicrowaveMovesCard" }, AnswerStartQuestions,
-                    new[] { "tap Bench Push-ups", "tap play", "media-end", "tap SAVE & CONTINUE", "tap Too Easy", "tap SUBMIT" });
+                    new[] { "tap Bench Push-ups", "tap play", "media-end", "tap SAVE & CONTINUE", "tap Too Easy", "tap SUBMIT", "back" });
 
+                var list = phone.Screens[^2];
                 Assert.Contains("== MovementProgramWorkoutPage:", phone.Screens.First(s => s.StartsWith("tap Bench Push-ups")));
-                Assert.Contains("== MicrowaveMovesWorkoutListPage:", phone.LastScreen);
-                Assert.Contains("TooEasySelected.svg", phone.LastScreen);
-                Assert.Contains("Label: Mini Squats", phone.LastScreen);
+                Assert.Contains("== MicrowaveMovesWorkoutListPage:", list);
+                Assert.Contains("TooEasySelected.svg", list);
+                Assert.Contains("Label: Mini Squats", list);
+                Assert.Contains("== ActiveAteHomePage:", phone.LastScreen);
                 var activity = Assert.Single(Activities(server));
                 Assert.True(activity.Completed);
                 Assert.Equal("Too Easy", activity.ActivityResponse);
@@ -98,10 +100,11 @@ namespace DradaLio.Tests
             using (var phone = new PhoneRun(server.Url))
             {
                 phone.Run(PhoneRun.LogInSingle, new[] { "tab ActiveATE", "tap StretchesCard" }, AnswerStartQuestions,
-                    new[] { "tap Cat-Cow", "tap play", "media-end", "tap SAVE & CONTINUE" });
+                    new[] { "tap Cat-Cow", "tap play", "media-end", "tap SAVE & CONTINUE", "back" });
 
-                Assert.Contains("== StretchesWorkoutListPage:", phone.LastScreen);
-                Assert.Contains("Tick.svg", phone.LastScreen);
+                Assert.Contains("== StretchesWorkoutListPage:", phone.Screens[^2]);
+                Assert.Contains("Tick.svg", phone.Screens[^2]);
+                Assert.Contains("== ActiveAteHomePage:", phone.LastScreen);
                 var activity = Assert.Single(Activities(server));
                 Assert.True(activity.Completed);
                 Assert.Null(activity.ActivityResponse);

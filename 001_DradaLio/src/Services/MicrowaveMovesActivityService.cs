@@ -173,13 +173,13 @@ namespace DradaLio.Services
         /// </summary>
         public Task<Tuple<string, NavigationParameters>> UpdateProgressAndNavigateAsync(int memberId, int workoutId, string currentPage)
         {
-            const string destination = "../../../MicrowaveMovesWorkoutListPage";
+            const string destination = "../../../../MicrowaveMovesWorkoutListPage";
             NavigationParameters navigationParameters = null;
             if(currentPage == "ActivityFeedbackPage")
             {
-                // The feedback page sits one level deeper in the stack, so it pops four levels
-                // back to the workout list instead of three.
-                return Task.FromResult(new Tuple<string, NavigationParameters>("../../../../MicrowaveMovesWorkoutListPage", navigationParameters));
+                // The feedback page sits one level deeper in the stack, so it pops five levels
+                // back to the workout list instead of four.
+                return Task.FromResult(new Tuple<string, NavigationParameters>("../../../../../MicrowaveMovesWorkoutListPage", navigationParameters));
             }
             return Task.FromResult(new Tuple<string, NavigationParameters>(destination, navigationParameters));
         }

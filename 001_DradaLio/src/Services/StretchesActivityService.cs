@@ -172,11 +172,11 @@ namespace DradaLio.Services
             {
                 // The feedback page sits one level deeper, so one more "../" is needed to reach
                 // the workout list.
-                navigateUri = "../../../../StretchesWorkoutListPage";
+                navigateUri = "../../../../../StretchesWorkoutListPage";
             }
             else
             {
-                navigateUri = "../../../StretchesWorkoutListPage";
+                navigateUri = "../../../../StretchesWorkoutListPage";
             }
 
             return Task.FromResult(new Tuple<string, NavigationParameters>(navigateUri, null));

@@ -352,12 +352,10 @@ namespace DradaLio.ViewModels
 
         protected override async void OnConnectivityChanged(IEnumerable<ConnectionProfile> connectionProfiles, NetworkAccess access)
         {
-            // The online-mode alert is shown before the network state is checked, so it appears on
-            // every change.
-            await PageDialogs.DisplayAlertAsync(Strings.OnlineMode, Strings.OnlineModeMsg, Strings.OK);
-
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
+                await PageDialogs.DisplayAlertAsync(Strings.OnlineMode, Strings.OnlineModeMsg, Strings.OK);
+
                 // Connect then overwrites this flag with UserSession.IsConnected.
                 IsServerConnected = true;
                 bool autoLogin = await _savedLoginService.AnySavedUserLoginAsync();

@@ -92,7 +92,7 @@ namespace DradaLio.ViewModels
         }
 
         /// <summary>
-        /// The notes editor's text, saved as a Note before the upload sends the latest one.
+        /// The notes editor's text, saved as a Note, empty or not, before the upload sends the latest one.
         /// </summary>
         public string NoteText { get; set; }
 
@@ -326,9 +326,7 @@ namespace DradaLio.ViewModels
 
         private async Task SaveNote()
         {
-            if (string.IsNullOrEmpty(NoteText)) return;
-
-            await noteDataStore.AddAsync(new Note { Id = MemberId, Text = NoteText });
+            await noteDataStore.AddAsync(new Note { Id = MemberId, Text = NoteText ?? string.Empty });
         }
 
         private async Task SavePhotos()
