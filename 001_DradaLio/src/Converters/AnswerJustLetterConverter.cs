@@ -18,8 +18,8 @@ namespace DradaLio.Converters
                 return string.Empty; 
             }
 
-            // Text shorter than two characters would throw here.
-            return value.ToString().Substring(0, 2);
+            // Text shorter than two characters is shown whole.
+            return value.ToString().Substring(0, Math.Min(2, value.ToString().Length));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
