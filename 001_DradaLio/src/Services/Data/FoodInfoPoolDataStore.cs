@@ -94,15 +94,15 @@ namespace DradaLio.Services.Data
             try
             {
 
-                // Both queries take the newest Date across all members at or after the cutoff,
+                // Both queries take this member's newest Date at or after the cutoff,
                 // then keep this member's delivered rows on that date. GROUP BY MealType returns
                 // one row per meal type.
-                string queryDinner = $"SELECT * FROM FoodInfoPool WHERE FoodInfoId = {memberId} AND MealType = 'Dinner' AND Delivered = true AND Date = ((SELECT MAX(Date) FROM FoodInfoPool Where Date >= '{oldestDatePossible}')) GROUP BY MealType";
+                string queryDinner = $"SELECT * FROM FoodInfoPool WHERE FoodInfoId = {memberId} AND MealType = 'Dinner' AND Delivered = true AND Date = ((SELECT MAX(Date) FROM FoodInfoPool Where FoodInfoId = {memberId} AND Date >= '{oldestDatePossible}')) GROUP BY MealType";
                 // Dinner rows come first in the result, then every other meal type is appended
                 // after them.
                 result = await _connection.QueryAsync<FoodInfoPool>(queryDinner);
 
-                string queryLunch = $"SELECT * FROM FoodInfoPool WHERE FoodInfoId = {memberId} AND MealType != 'Dinner' AND Delivered = true AND Date = ((SELECT MAX(Date) FROM FoodInfoPool Where Date >= '{oldestDatePossible}')) GROUP BY MealType";
+                string queryLunch = $"SELECT * FROM FoodInfoPool WHERE FoodInfoId = {memberId} AND MealType != 'Dinner' AND Delivered = true AND Date = ((SELECT MAX(Date) FROM FoodInfoPool Where FoodInfoId = {memberId} AND Date >= '{oldestDatePossible}')) GROUP BY MealType";
                 result.AddRange(await _connection.QueryAsync<FoodInfoPool>(queryLunch));
 
             }
