@@ -50,11 +50,11 @@ namespace DradaLio.Services
             var movementRecords = await _movementProgramRepository.GetAllWithFilterAsync(e => e.MemberId == memberId, e => e.Id);
             var programIds = movementRecords.Select(e => e.Id);
             var workouts = await _workoutRepository.GetAllWithFilterAsync(e => programIds.Contains(e.MovementProgramId), e => e.Id);
-            var workoutIds = workouts.Select(e => e.Id);
+            var workoutIds = workouts.Select(e => e.ActivityId);
 
-            // These filters compare workout Ids with the child row's own Id, not its WorkoutId.
-            var bodytargets = await _bodyTargetRepository.GetAllWithFilterAsync(e => workoutIds.Contains(e.Id), e => e.Id);
-            var equipments = await _equipmentRepository.GetAllWithFilterAsync(e => workoutIds.Contains(e.Id), e => e.Id);
+            // Child rows hold their workout's ActivityId in WorkoutId, so these filters match on it.
+            var bodytargets = await _bodyTargetRepository.GetAllWithFilterAsync(e => workoutIds.Contains(e.WorkoutId), e => e.Id);
+            var equipments = await _equipmentRepository.GetAllWithFilterAsync(e => workoutIds.Contains(e.WorkoutId), e => e.Id);
 
 
             // The four deletes run at the same time, so no delete can depend on another having
@@ -107,10 +107,10 @@ namespace DradaLio.Services
 
             MovementProgramResponseDto response = await _apiService.FetchMovementProgram(requestDto);
 
-            // New week Ids continue from the Id of the first stored week this query returns, or
+            // New week Ids continue from the highest stored week Id, or
             // from 0 when none is stored, so a device with no weeks numbers the new ones 1, 2, 3
             // and so on.
-            var programId = (await _movementProgramRepository.GetFirstAsync(e => e.Id > 0, e => e.Id))?.Id ?? 0;
+            var programId = (await _movementProgramRepository.GetFirstAsync(e => e.Id > 0, e => e.Id, false))?.Id ?? 0;
             var progressNumber = 0;
             // This is midnight local time today, so every week stamp falls on a day boundary.
             DateTimeOffset dateOfProg = DateTimeOffset.Now.Date;
@@ -275,14 +275,13 @@ namespace DradaLio.Services
                     await _workoutRepository.BulkDeleteAsync(workoutRecords);
                     await _workoutRepository.InsertBulkAsync(workoutentityList);
 
-                    // This counter restarts at 1 and counts weeks in response order. It only finds
-                    // a week's workouts when the week Ids built in CreateMovementProgramAsync were
-                    // also 1, 2, 3 in that same order.
+                    // This index walks entityList in response order, so each week's workouts are
+                    // found by the week Id built for it in CreateMovementProgramAsync.
                     var id = 0;
 
                     foreach (var movementWeek in response.MovementProgram.Weeks)
                     {
-                        int programId = ++id;
+                        int programId = entityList[id++].Id;
                         var workouts = workoutentityList.Where(e => e.MovementProgramId == programId).ToList();
                         foreach (var movementWorkOut in movementWeek.Workouts)
                         {
@@ -420,7 +419,7 @@ namespace DradaLio.Services
         {
             try
             {
-                var movementProgramRecords = await _movementProgramInfoRepository.GetAllWithFilterAsync<MovementProgramWeek>(e => e.MemberId == memberId);
+                var movementProgramRecords = await _movementProgramInfoRepository.GetAllWithFilterAsync<MovementProgramInfo>(e => e.MemberId == memberId);
                 if (movementProgramRecords.Any())
                 {
                     await _movementProgramInfoRepository.BulkDeleteAsync(movementProgramRecords);
