@@ -301,6 +301,7 @@ namespace DradaLio.Services
                         result = WeeklyFoodInfoResult.ApplicationAuthentication;
                         break;
                     case 0:
+                        result = WeeklyFoodInfoResult.Success;
 
                         // The presence of the FoodInfo row for this member decides between the
                         // merge path and the first-time path.
@@ -704,10 +705,10 @@ namespace DradaLio.Services
                                     }
 
                                     // Answers are deduplicated by member, question number, display
-                                    // text and mode. This lookup uses UserProfile, so a completed
-                                    // login is required before this runs.
+                                    // text and mode. This lookup uses the member whose questions
+                                    // are being downloaded.
                                     var answer = await _activeAteAnswerDataStore
-                                        .GetOneWithQueryAsync(UserProfile.MemberID,
+                                        .GetOneWithQueryAsync(memberIDReference,
                                         downloadedQuestion.QuestionNum.ToString(), ans.AnswerDisplay, isEndQsMode);
                                     // An existing match with a null AnswerNumber is treated as
                                     // absent, and the answer is added again.
