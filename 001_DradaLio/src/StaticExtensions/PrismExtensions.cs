@@ -12,7 +12,7 @@ namespace DradaLio.StaticExtensions
         public static void AddIfNonExistent<TVal>(this INavigationParameters iNavParams, string key, TVal value)
         {
             // Read before the key check; a key that already holds a non-default value is kept,
-            // while a default or null value gets value added under the same key.
+            // while a default or null value is replaced by value under the same key.
             var currentValue = iNavParams.GetValue<TVal>(key);
             if (iNavParams.ContainsKey(key))
             {
@@ -21,6 +21,7 @@ namespace DradaLio.StaticExtensions
                     return;
                 }
 
+                iNavParams.GetInternalValuesList().RemoveAll(kvp => kvp.Key == key);
                 iNavParams.Add(key, value);
             }
             else
