@@ -127,6 +127,8 @@ namespace DradaLio.ViewModels
 
         private readonly IActiveAteAnswerDataStore activeAteAnswerDataStore;
 
+        private readonly System.Threading.SemaphoreSlim _loadResultsLock = new System.Threading.SemaphoreSlim(1, 1);
+
         public ActiveAteActivityTrackerResultsPageViewModel(ICoreServices coreServices, IActiveAteAnswerDataStore activeAteAnswerDataStore,
             IDataRepository<MovementProgramWeek> movementProgramWeekRepository,
             IDataRepository<ActivityCompleted> activityCompletedRepository,
@@ -379,7 +381,7 @@ namespace DradaLio.ViewModels
                     currentCountedWorkouts.Add(WorkoutRecord);
                 }
 
-                // The completion bar later reads these two strings back with int.Parse, so they
+                // The completion bar later parses these two strings back as integers, so they
                 // must stay plain integer text.
                 NumOfCompletedStandardWorkouts = (countOfOriginalWorkoutsCompleted).ToString();
                 NumOfStandardWorkoutsTotal = (countOfRawTotal + countOfUniqueActivityCompletedInThisWeek).ToString();
@@ -412,9 +414,9 @@ namespace DradaLio.ViewModels
         {
             // This relies on PopulateTotalsText having already set both strings in this refresh.
             // If that method threw before assigning them, they keep their previous values, or stay
-            // null on the first load and make Parse throw.
-            NumOfGraphCompleted = int.Parse(NumOfCompletedStandardWorkouts);
-            NumOfGraphMaxValue = int.Parse(NumOfStandardWorkoutsTotal);
+            // null on the first load and the bar shows 0.
+            NumOfGraphCompleted = int.TryParse(NumOfCompletedStandardWorkouts, out int graphCompleted) ? graphCompleted : 0;
+            NumOfGraphMaxValue = int.TryParse(NumOfStandardWorkoutsTotal, out int graphMax) ? graphMax : 0;
 
             return true;
         }
@@ -499,8 +501,16 @@ namespace DradaLio.ViewModels
 
         private async Task LoadResults()
         {
-            await GetWeekInfo();
-            await RefreshPage();
+            await _loadResultsLock.WaitAsync();
+            try
+            {
+                await GetWeekInfo();
+                await RefreshPage();
+            }
+            finally
+            {
+                _loadResultsLock.Release();
+            }
         }
 
         /// <summary>
@@ -521,8 +531,8 @@ namespace DradaLio.ViewModels
         }
 
         /// <summary>
-        /// Opens a confirmation sheet. Any choice other than Cancel, including dismissing the
-        /// sheet, goes on to the questions page flagged as the end of the current program.
+        /// Opens a confirmation sheet. Any choice other than Cancel or dismissing the sheet goes
+        /// on to the questions page flagged as the end of the current program.
         /// </summary>
         private async Task<bool> ProgressProgram()
         {
@@ -533,7 +543,7 @@ namespace DradaLio.ViewModels
                 var areYouSure = await PageDialogs.DisplayActionSheetAsync(Resources.Strings.AreYouSure,
                     Resources.Strings.Cancel, "Progress to a new program and end the existing one");
 
-                if (areYouSure == Resources.Strings.Cancel)
+                if (areYouSure == null || areYouSure == Resources.Strings.Cancel)
                 {
                     return false;
                 }
