@@ -84,9 +84,10 @@ namespace DradaLio.Tests
             await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
             using (var phone = new PhoneRun(server.Url))
             {
-                phone.Run(PhoneRun.LogInFamily, new[] { "tap Jo Family", "tap Continue", "type Entry 2468", "type Entry 2468", "tap CONTINUE" });
+                phone.Run(PhoneRun.LogInFamily, new[] { "tap Alex Family", "tap Jo Family", "tap Continue", "type Entry 2468", "type Entry 2468", "tap CONTINUE" });
 
-                Assert.Contains("== ExtendedLoginPinPage: Confirm Pin ==", phone.Screens[6]);
+                Assert.Contains("== ExtendedLoginPinPage: Welcome, Jo Family ==", phone.Screens[6]);
+                Assert.Contains("== ExtendedLoginPinPage: Confirm Pin ==", phone.Screens[7]);
                 Assert.Contains("== HomePage:", phone.LastScreen);
                 Assert.Contains("Label GreetingLabel: Hi, Jo!", phone.LastScreen);
                 lock (server.State.Sync)

@@ -110,8 +110,8 @@ namespace DradaLio.ViewModels
 
         /// <summary>
         /// Which taps change the selection follows from the two counters. The first tap always sets
-        /// it and zeroes EventCounter. After that, taps alternate: the 2nd sets it (EventCounter
-        /// 1), the 3rd is ignored and resets the counter (2 -&gt; 0), the 4th sets it, and so on.
+        /// it and zeroes EventCounter. After that, every tap sets it: the 2nd sets it (EventCounter
+        /// 1), the 3rd sets it and resets the counter (2 -&gt; 0), the 4th sets it, and so on.
         /// </summary>
         private void MemberSelected(object id)
         {
@@ -134,6 +134,7 @@ namespace DradaLio.ViewModels
                 }
                 else
                 {
+                    CurrentMemberRef = member_id;
                     EventCounter = 0;
                 }
             }
