@@ -43,36 +43,43 @@ namespace DradaLio.ViewModels
 
         private async void  PopulateButtons()
         {
-            var hhdata = await _healthyHabitsRepository.GetAllAsync<HealthyHabit>(null, true);
-         
-            int countRow = 0;
-            int countCol = 0;
-            int deviceItemlimit = 2;
-            // deviceItemlimit is the last column index, so cards fill two columns. Cards 0-4 land
-            // at (row,col) (0,0), (0,1), (1,0), (1,1), (2,0).
-            deviceItemlimit--; //2->1
-
-            foreach (var item in hhdata)
+            try
             {
-                var newbutton = new HealthyHabitsButton { 
-                    Name = item.Name, 
-                    Description = item.Description,
-                    GridRow = countRow,
-                    GridCol = countCol,
-                    CardLink = item.CardLink,
-                    CardImage = item.CardImage
-                };
+                var hhdata = await _healthyHabitsRepository.GetAllAsync<HealthyHabit>(null, true);
+             
+                int countRow = 0;
+                int countCol = 0;
+                int deviceItemlimit = 2;
+                // deviceItemlimit is the last column index, so cards fill two columns. Cards 0-4 land
+                // at (row,col) (0,0), (0,1), (1,0), (1,1), (2,0).
+                deviceItemlimit--; //2->1
 
-                ButtonsList.Add(newbutton);
-                if (countCol == deviceItemlimit)
+                foreach (var item in hhdata)
                 {
-                    countCol = 0;
-                    countRow++;
+                    var newbutton = new HealthyHabitsButton { 
+                        Name = item.Name, 
+                        Description = item.Description,
+                        GridRow = countRow,
+                        GridCol = countCol,
+                        CardLink = item.CardLink,
+                        CardImage = item.CardImage
+                    };
+
+                    ButtonsList.Add(newbutton);
+                    if (countCol == deviceItemlimit)
+                    {
+                        countCol = 0;
+                        countRow++;
+                    }
+                    else
+                    {
+                        countCol++;
+                    }
                 }
-                else
-                {
-                    countCol++;
-                }
+            }
+            catch (System.Exception exc)
+            {
+                Logger.LogException(exc);
             }
         }
 
