@@ -39,22 +39,29 @@ namespace DradaLio.ViewModels
                 return;
             }
 
-            // This reads _typeText before the WorkoutType parameter below is applied, so it sees
-            // the value from any earlier visit.
-            Header = WorkoutType.GetHeaderText(parameters["HeaderText"].ToString(), _typeText);
-
             if (parameters.ContainsKey("WorkoutId"))
                 _workOutId = Convert.ToInt32(parameters["WorkoutId"].ToString());
 
             if (parameters.ContainsKey("WorkoutType"))
                 _typeText = parameters["WorkoutType"].ToString();
 
+            // This reads _typeText after the WorkoutType parameter above is applied, so it sees
+            // the value for this visit.
+            Header = WorkoutType.GetHeaderText(parameters["HeaderText"].ToString(), _typeText);
+
             SvgImg = WorkoutType.GetSvgForType(_typeText);
 
             // The frame colour depends on the member's programme template id as well as the
             // workout type, so it is fetched again on each forward navigation.
-            string programTemplateId = await _movementProgramService.GetProgramColour(UserSession.UserProfile.MemberID);
-            FrameBgColour = WorkoutType.GetFrameBgColourForType(_typeText, programTemplateId);
+            try
+            {
+                string programTemplateId = await _movementProgramService.GetProgramColour(UserSession.UserProfile.MemberID);
+                FrameBgColour = WorkoutType.GetFrameBgColourForType(_typeText, programTemplateId);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
         }
 
         #endregion
