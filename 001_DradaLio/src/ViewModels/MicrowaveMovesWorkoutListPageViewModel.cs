@@ -148,8 +148,8 @@ namespace DradaLio.ViewModels
 
                     // New workouts get consecutive ids after this value. Starting from 0, three
                     // workouts get ids 1, 2 and 3.
-                    int id = _microwaveMovesWorkoutRepository.GetFirstAsync<int>(e => e.Id > 0,
-                        e => e.Id, true)?.Id ?? 0;
+                    int id = (await _microwaveMovesWorkoutRepository.GetFirstAsync<int>(e => e.Id > 0,
+                        e => e.Id, false))?.Id ?? 0;
 
                     foreach (WorkoutDto movementWorkOut in response.Workouts)
                     {
@@ -176,13 +176,12 @@ namespace DradaLio.ViewModels
                     }
 
                     // The fetched workouts are shown before they are saved. Saving runs in the
-                    // background and is not awaited.
+                    // background and is awaited before the categories are read.
                     WorkoutList.Clear();
                     WorkoutList.AddRange(workoutentityList);
 
-                    // The result is discarded, so failures inside are only logged by
-                    // UpdateMMSqliteDataAsync itself.
-                    _ = Task.Run(async () =>
+                    // Failures inside are only logged by UpdateMMSqliteDataAsync itself.
+                    await Task.Run(async () =>
                     {
                         await UpdateMMSqliteDataAsync(workoutentityList, response);
                     });
