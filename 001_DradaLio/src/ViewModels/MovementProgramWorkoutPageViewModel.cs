@@ -120,12 +120,13 @@ namespace DradaLio.ViewModels
                 // this member on this device.
                 if (!Preferences.Get($"HasMovementProgramStarted-{UserSession.UserProfile.MemberID}", false))
                 {
-                    // The flag is set before the update runs, and the update is not awaited. A
-                    // failed write is therefore not repeated on a later start, navigation does not
-                    // wait for it, and its errors never reach the catch below.
-                    Preferences.Set($"HasMovementProgramStarted-{UserSession.UserProfile.MemberID}", true);
+                    // The flag is set only after the update succeeds, so a failed write is repeated
+                    // on a later start. The update is not awaited, so navigation does not wait for
+                    // it, and its errors are logged inside the task.
                     Task.Run(async () =>
                     {
+                        try
+                        {
                         var data = (await _movementprogramRepository.GetAllAsync<MovementProgramWeek>())
                         .Where(a => a.MemberId == UserSession.UserProfile.MemberID);
                         var list = new List<MovementProgramWeek>();
@@ -153,6 +154,12 @@ namespace DradaLio.ViewModels
 
 
                         await _movementprogramRepository.UpdateBulkAsync(list);
+                        Preferences.Set($"HasMovementProgramStarted-{UserSession.UserProfile.MemberID}", true);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.LogException(ex);
+                        }
                     });
                 }
 
