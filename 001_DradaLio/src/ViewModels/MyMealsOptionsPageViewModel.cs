@@ -189,8 +189,8 @@ namespace DradaLio.ViewModels
             // set on.
             _retainedNavigationParameters ??= parameters;
 
-            CurrentMealType = parameters.GetValue<string>("mealType");
-            CurrentFullDateTime = parameters.GetValue<string>("currentFullDate");
+            CurrentMealType = _retainedNavigationParameters.GetValue<string>("mealType");
+            CurrentFullDateTime = _retainedNavigationParameters.GetValue<string>("currentFullDate");
 
             // CurrentMealType comes straight from the "mealType" parameter; if it is missing, this
             // call gets null.
