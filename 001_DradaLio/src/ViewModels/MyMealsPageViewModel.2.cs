@@ -87,6 +87,8 @@ namespace DradaLio.ViewModels
 
         FoodInfoDay _currentFoodInfoDay;
 
+        Task _buildTask = Task.CompletedTask;
+
         string _breakfastRateButtonText;
         string _lunchRateButtonText;
 
@@ -183,7 +185,7 @@ namespace DradaLio.ViewModels
             // constructor returns before the day strip is filled. Anything that looks for the
             // selected day with First (navigation and day handlers) depends on this build having
             // already added today to DaySelectorList.
-            BuildMyMealsPageAsync();
+            _buildTask = BuildMyMealsPageAsync();
         }
 
         public async void RateDinnerCommandHandler(object dinnerInfo)
@@ -496,6 +498,7 @@ namespace DradaLio.ViewModels
 
             // Pools are reloaded on every return to this page, because the options and ratings
             // pages can change the selection or the rating. The day the user had selected is kept.
+            await _buildTask;
             var daySelectorSelected = DaySelectorList.First(dsl => dsl.CurrentState == DAY_SELECTOR_SELECTED);
             await PopulateMealsFromPools(daySelectorSelected.FullDateTime);
 
@@ -1021,7 +1024,7 @@ namespace DradaLio.ViewModels
 
             // Not awaited, so the title, visibility and busy flags below are set as soon as the
             // build first yields, not after its data has loaded.
-            BuildMyMealsPageAsync();
+            _buildTask = BuildMyMealsPageAsync();
 
             // The rebuild selects today again, so the title is reset to match.
             Title = "Today";
