@@ -168,9 +168,8 @@ namespace DradaLio.ViewModels
             string action = await PageDialogs.DisplayActionSheetAsync(
                 Strings.AreYouSure, Strings.Cancel, Strings.ResetWeightTracking);
 
-            // Any action other than Cancel counts as confirmation, including a dismissal that
-            // returns something other than the Cancel string.
-            if (action == Strings.Cancel)
+            // Only the reset option counts as confirmation; Cancel or a dismissal ends here.
+            if (action != Strings.ResetWeightTracking)
             {
                 return false;
             }
@@ -204,7 +203,7 @@ namespace DradaLio.ViewModels
                 string action = await PageDialogs.DisplayActionSheetAsync(
                     Strings.AreYouSure, Strings.Cancel, @"Reset ActiveATE Tracking Program");
 
-                if (action == Strings.Cancel)
+                if (action != @"Reset ActiveATE Tracking Program")
                 {
                     return false;
                 }
