@@ -38,7 +38,7 @@ namespace DradaLio.ViewModels
                 return;
             }
 
-            // A null result leaves Message null, and sharing would then fail on Message.Message.
+            // A null result leaves Message null, and sharing then does nothing.
             Message = await CoreServices.NotificationService.FetNotificationAsync(id);
 
             if (Message == null)
@@ -94,6 +94,11 @@ namespace DradaLio.ViewModels
 
         private async Task ShareMessageAsync()
         {
+            if (Message == null)
+            {
+                return;
+            }
+
             var request = new ShareTextRequest
             {
                 Text = Message.Message,
