@@ -141,7 +141,7 @@ namespace DradaLio.ViewModels
                         ConnectionToken = UserSession.ConnectionToken
                     });
 
-                    var plus1 = _stretchesWorkoutRepository.GetFirstAsync<int>(e => e.Id > 0, e => e.Id, includeChildren: true);
+                    var plus1 = await _stretchesWorkoutRepository.GetFirstAsync<int>(e => e.Id > 0, e => e.Id, false, includeChildren: true);
                     int currentId = plus1?.Id ?? 0;
                     foreach (var movementWorkOut in response.Workouts)
                     {
@@ -167,10 +167,10 @@ namespace DradaLio.ViewModels
                     }
                     WorkoutList.Clear();
                     WorkoutList.AddRange(workoutentityList);
-                    // The SQLite write runs in the background so the list shows at once. The page
-                    // does not wait for it, and any failure is only logged inside
+                    // The list is shown first, then the page waits for the SQLite write so later
+                    // reads see the stored workouts. Any failure is only logged inside
                     // UpdateStretchesSqliteDataAsync.
-                    _ = Task.Run(async () =>
+                    await Task.Run(async () =>
                     {
                         await UpdateStretchesSqliteDataAsync(workoutentityList, response);
                     });
@@ -185,8 +185,7 @@ namespace DradaLio.ViewModels
             // items already in it.
             bool hasMemberIdPassed = await UpdateActivityResponses();
 
-            // Categories are read from the repository. On a first visit the background write may
-            // not have finished, so this can see an older or empty store.
+            // Categories are read from the repository, after any first-visit write has finished.
             bool catSelectorsPass = await PopulateCategories();
         }
 
