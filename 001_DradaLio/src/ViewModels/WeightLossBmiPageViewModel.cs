@@ -210,6 +210,12 @@ namespace DradaLio.ViewModels
                 angleResult = GaugeAngleForOverweightYellow;
             }
 
+            //Gauge Angle of 149 Degrees = Lower Edge of Red Block (30) where we count from when Red (Obese) is selected
+            if (bmiAssessmentResult == BmiAssessmentOption.Obese && angleResult < GaugeAngleForObeseRed)
+            {
+                angleResult = GaugeAngleForObeseRed;
+            }
+
             //Calculations Complete - Assign Results
             Device.BeginInvokeOnMainThread(() =>
                 {
