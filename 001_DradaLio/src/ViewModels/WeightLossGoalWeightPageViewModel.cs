@@ -87,8 +87,11 @@ namespace DradaLio.ViewModels
                 {
                     WeightLossGoalWeightDescriptionEstimated = string.Format(Strings.WeightLossGoalWeightDescription, RecommendedMinimumGoalWeight, RecommendedMaximumGoalWeight);
                     IsBusy = false;
-                    // default(Option) has null Text and a Value of 0.
-                    PickerSelectedItem = default(Option);
+                    // An unselected Option has null Text; the default weight is used only then.
+                    if (PickerSelectedItem.Text == null)
+                    {
+                        PickerSelectedItem = CreateOption(DefaultWeight);
+                    }
                 });
             }
         }
