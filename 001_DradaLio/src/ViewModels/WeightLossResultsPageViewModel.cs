@@ -434,7 +434,7 @@ namespace DradaLio.ViewModels
 					TimeSpan oneMonthTimeSpan = new TimeSpan(31, 0, 0, 0);
 					DateTimeOffset previousMonthFromLast = latestDate - oneMonthTimeSpan;
 					startOfRange = previousMonthFromLast;
-					if (earliestWeightMeasurement.CreatedOn > previousMonthFromLast)
+					if (earliestWeightMeasurement != null && earliestWeightMeasurement.CreatedOn > previousMonthFromLast)
 					{
 						startOfRange = earliestWeightMeasurement.CreatedOn;
 					}
@@ -457,7 +457,7 @@ namespace DradaLio.ViewModels
 					TimeSpan threeMonthTimeSpan = new TimeSpan(93, 0, 0, 0);
 					DateTimeOffset previousThreeMonthFromLast = latestDate - threeMonthTimeSpan;
 					startOfRange = previousThreeMonthFromLast;
-					if (earliestWeightMeasurement.CreatedOn > previousThreeMonthFromLast)
+					if (earliestWeightMeasurement != null && earliestWeightMeasurement.CreatedOn > previousThreeMonthFromLast)
 					{
 						startOfRange = earliestWeightMeasurement.CreatedOn;
 					}
@@ -480,7 +480,7 @@ namespace DradaLio.ViewModels
 					TimeSpan oneYearTimeSpan = new TimeSpan(365, 0, 0, 0);
 					DateTimeOffset previousYearFromLast = latestDate - oneYearTimeSpan;
 					startOfRange = previousYearFromLast;
-					if (earliestWeightMeasurement.CreatedOn > previousYearFromLast)
+					if (earliestWeightMeasurement != null && earliestWeightMeasurement.CreatedOn > previousYearFromLast)
 					{
 						startOfRange = earliestWeightMeasurement.CreatedOn;
 					}
