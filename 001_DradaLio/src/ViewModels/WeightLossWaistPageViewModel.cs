@@ -27,6 +27,7 @@ namespace DradaLio.ViewModels
 
         private readonly ICoreServices coreServices;
         private readonly IWaistMeasurementDataStore measurementDataStore;
+        private readonly Task loadWaistTask;
 
         public WeightLossWaistPageViewModel(ICoreServices coreServices, IWaistMeasurementDataStore measurementDataStore)
             : base(coreServices)
@@ -38,13 +39,14 @@ namespace DradaLio.ViewModels
 
             NavigateNextRequested = new DelegateCommand(async () =>
             {
+                await loadWaistTask;
                 await SaveWaist();
                 await NavigateNext();
             });
 
             // Not awaited, so the selection is set after the constructor returns. It falls back to
             // 80 cm when the member has no earlier entry.
-            LoadWaist();
+            loadWaistTask = LoadWaist();
         }
 
         private void PopulateWaistOptions()
@@ -62,8 +64,8 @@ namespace DradaLio.ViewModels
 
         private async Task NavigateNext()
         {
-            // Unlike the weight page, this page does not pass ViewParameters on.
-            await Navigation.NavigateAsync("WeightLossPhotosPage");
+            // Like the weight page, this page passes ViewParameters on.
+            await Navigation.NavigateAsync("WeightLossPhotosPage", ViewParameters);
         }
 
         private static Option CreateOption(int waist)
