@@ -105,13 +105,6 @@ namespace DradaLio.ViewModels
                 try
                 {
                     await activityService.CompleteActivityAsync(UserSession.UserProfile.MemberID, Workout.Id, (int)_activityResponse, TimeTaken, TimeTakenRaw, true);
-                }
-                catch(Exception ex)
-                {
-                    Logger.LogException(ex);
-                }
-                finally
-                {
                     if (TypeText == "STRETCHES")
                     {
                         await SkipFeedbackAndNavigateAsync();
@@ -121,6 +114,10 @@ namespace DradaLio.ViewModels
                         ShowFeedback = true;
                         SaveButtonText = "SUBMIT";
                     }
+                }
+                catch(Exception ex)
+                {
+                    Logger.LogException(ex);
                 }
             }
             else
