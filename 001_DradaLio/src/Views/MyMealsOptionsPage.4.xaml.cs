@@ -186,6 +186,7 @@ namespace DradaLio.Views
                 // This is placed in row 3. Row 1 of the outer grid is never filled, so as an Auto
                 // row it takes no height.
                 buttons.SetValue(Grid.RowProperty, 3);
+                buttons.SetValue(Grid.ColumnSpanProperty, 5);
 
                 // The WidthRequest of 125 set here on the instance overrides the style's width of
                 // 100.
