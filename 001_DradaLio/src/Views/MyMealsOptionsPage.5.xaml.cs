@@ -111,10 +111,11 @@ namespace DradaLio.Views
                             {
                                 if (image != null && image.Result.Length > Helpers.SMALLEST_USABLE_IMAGE_LENGTH)
                                 {
-                                    var imgSrc = ImageSource.FromStream(() => new MemoryStream(image.Result));
+                                    var imgPath = Path.Combine(FileSystem.CacheDirectory, Guid.NewGuid().ToString("N"));
+                                    File.WriteAllBytes(imgPath, image.Result);
                                     Device.BeginInvokeOnMainThread(() =>
                                     {
-                                        item.Image = (imgSrc as FileImageSource)?.File;
+                                        item.Image = imgPath;
                                     });
                                 }
                             });
@@ -160,10 +161,11 @@ namespace DradaLio.Views
                             {
                                 if (image != null && image.Result.Length > Helpers.SMALLEST_USABLE_IMAGE_LENGTH)
                                 {
-                                    var imgSrc = ImageSource.FromStream(() => new MemoryStream(image.Result));
+                                    var imgPath = Path.Combine(FileSystem.CacheDirectory, Guid.NewGuid().ToString("N"));
+                                    File.WriteAllBytes(imgPath, image.Result);
                                     Device.BeginInvokeOnMainThread(() =>
                                     {
-                                        meal.Image = (imgSrc as FileImageSource)?.File;
+                                        meal.Image = imgPath;
                                     });
                                 }
                             });
