@@ -115,19 +115,18 @@ namespace DradaLio.Views
 
             CreateGraphBackground();
 
-            // 150 fits the four gaps between five axis lines of height 30 (4 * 30 = 120) plus the
-            // 24 offset, give or take the line spacing.
-            var graphHeight = 150;
+            // The plot spans the four gaps between five axis lines of height 30 (4 * 30 = 120).
+            var graphHeight = (DivisionCount - 1) * DivisionHeight;
             var xOffset = AxisLabelWidth;
             // Each axis row is DivisionHeight tall with its grid line at the bottom, so the plot
-            // is shifted down to sit near the first line; 30 - 6 gives 24.
-            var yOffset = DivisionHeight - 6;
+            // is shifted down to start on the first line.
+            var yOffset = DivisionHeight;
             var graphWidth = GraphWidth;
 
             var points = new List<Point>();
             foreach (var dataPoint in viewModel.GraphPoints)
             {
-                // XRatio and YRatio are scaled onto a 300 by 150 area and truncated to whole
+                // XRatio and YRatio are scaled onto a 300 by 120 area and truncated to whole
                 // pixels; an XRatio of 0.5 gives 300 * 0.5 + 30 = 180.
                 var x = (int)((decimal)graphWidth * dataPoint.XRatio + xOffset);
                 var y = (int)((decimal)graphHeight * dataPoint.YRatio + yOffset);
@@ -136,7 +135,7 @@ namespace DradaLio.Views
 
             // Order sets stacking: the fill is added first so the line and then the dots draw over
             // it.
-            CreateGraphFill(graphHeight, points);
+            CreateGraphFill(graphHeight + yOffset, points);
             CreateGraphLine(points);
             CreateGraphDots(points);
         }
