@@ -74,7 +74,7 @@ namespace DradaLio.Views
                         {
                             await Task.Delay(TimeSpan.FromMilliseconds(500));
                         }
-                        MediaElement.Pause();
+                        await Device.InvokeOnMainThreadAsync(() => MediaElement.Pause());
                     });
                     break;
                 case MediaElementState.Closed:
@@ -125,7 +125,7 @@ namespace DradaLio.Views
                         {
                             await Task.Delay(TimeSpan.FromMilliseconds(500));
                         }
-                        MediaElement.Pause();
+                        await Device.InvokeOnMainThreadAsync(() => MediaElement.Pause());
                     });
                     break;
                 case MediaElementState.Closed:
