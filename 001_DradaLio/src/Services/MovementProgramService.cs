@@ -266,7 +266,7 @@ namespace DradaLio.Services
                 {
                     var programIds = movementRecords.Select(e => e.Id).ToList();
                     var workoutRecords = await _workoutRepository.GetAllWithFilterAsync<Workout>(e => programIds.Contains(e.MovementProgramId));
-                    var workoutIds = workoutRecords.Select(e => e.Id).ToList();
+                    var workoutIds = workoutRecords.Select(e => e.ActivityId).ToList();
 
                     var bodyTargetRecords = await _bodyTargetRepository.GetAllWithFilterAsync<WorkoutBodyTarget>(e => workoutIds.Contains(e.WorkoutId));
                     var equipmentRecords = await _equipmentRepository.GetAllWithFilterAsync<WorkoutEquipment>(e => workoutIds.Contains(e.WorkoutId));

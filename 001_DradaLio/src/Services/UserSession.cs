@@ -837,7 +837,7 @@ namespace DradaLio.Services
                                     }
 
                                     var answer = await _activeAteAnswerDataStore
-                                        .GetOneWithQueryAsync(UserProfile.MemberID,
+                                        .GetOneWithQueryAsync(memberIDReference,
                                         downloadedQuestion.QuestionNum.ToString(), ans.AnswerDisplay, isEndQsMode);
                                     if (answer == null || answer.AnswerNumber == null)
                                     {

@@ -149,7 +149,7 @@ namespace DradaLio.ViewModels
             try
             {
                 var result = await PageDialogs.DisplayActionSheetAsync(Resources.Strings.AreYouSure, Resources.Strings.Cancel, Resources.Strings.SignOut);
-                if (result == Resources.Strings.Cancel)
+                if (result != Resources.Strings.SignOut)
                     return;
 
                 // Started before the connectivity check so it runs alongside LogOutAsync.

@@ -127,9 +127,8 @@ namespace DradaLio.ViewModels
         /// </summary>
         public async Task SignOut()
         {
-            // Any answer other than Cancel goes ahead with sign-out, including the null an action
-            // sheet gives back when it is dismissed.
-            if (await PageDialogs.DisplayActionSheetAsync(Resources.Strings.AreYouSure, Resources.Strings.Cancel, Resources.Strings.SignOut) == Resources.Strings.Cancel)
+            // Only the Sign Out choice goes ahead; Cancel or a dismissed sheet ends here.
+            if (await PageDialogs.DisplayActionSheetAsync(Resources.Strings.AreYouSure, Resources.Strings.Cancel, Resources.Strings.SignOut) != Resources.Strings.SignOut)
             {
                 return;
             }

@@ -73,7 +73,7 @@ namespace DradaLio.Services.Data
                 // as a parameter.
                 string query = $"SELECT * FROM FoodInfoPoolMeal WHERE MemberId = {memberId} " +
                     $"AND MealType = ? AND Delivered = {delivered} " +
-                    $"and FoodInfoPoolId IN (SELECT FoodInfoPoolId FROM FoodInfoPool Where Date = (Select max(Date) FROM FoodInfoPool Where Date >= '{oldestDatePossible}'))";
+                    $"and FoodInfoPoolId IN (SELECT FoodInfoPoolId FROM FoodInfoPool Where Date = (Select max(Date) FROM FoodInfoPool Where FoodInfoId = {memberId} AND Date >= '{oldestDatePossible}'))";
 
                 result.AddRange(await _connection.QueryAsync<FoodInfoPoolMeal>(query, mealtype));
 
