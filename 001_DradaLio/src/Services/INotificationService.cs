@@ -19,7 +19,7 @@ namespace DradaLio.Services
         /// <summary>
         /// Looks up a single notification by id.
         /// </summary>
-        Task<Notification> FetNotificationAsync(int notificationId);
+        Task<Notification> FetchNotificationAsync(int notificationId);
 
         /// <summary>
         /// Persists changes to a notification, such as its read state.

@@ -97,7 +97,7 @@ namespace DradaLio.Services
         /// <summary>
         /// Gives null when no notification has this id.
         /// </summary>
-        public Task<Notification> FetNotificationAsync(int notificationId)
+        public Task<Notification> FetchNotificationAsync(int notificationId)
             => _connection.FindAsync<Notification>(notificationId);
 
         public Task UpdateNotificationAsync(Notification notification)

@@ -32,8 +32,8 @@ namespace DradaLio.Services
             _logger = logger;
             // Plugin.Media must be initialized before any TakePhotoAsync or PickPhotoAsync call,
             // so the constructor blocks until that finishes.
-            var sydncrT = CrossMedia.Current.Initialize();
-            Task.WaitAll(sydncrT);
+            var initializeTask = CrossMedia.Current.Initialize();
+            Task.WaitAll(initializeTask);
 
         }
 

@@ -279,12 +279,12 @@ namespace DradaLio.ViewModels
         {
             try
             {
-                List<MicrowaveMovesWorkout> mmwourouts = await _microwaveMovesWorkoutRepository
+                List<MicrowaveMovesWorkout> microwaveMovesWorkouts = await _microwaveMovesWorkoutRepository
                     .GetAllAsync<MicrowaveMovesWorkout>();
 
                 List<CategorySelector> categorysources = new List<CategorySelector>();
 
-                if (mmwourouts == null || mmwourouts.Count == 0)
+                if (microwaveMovesWorkouts == null || microwaveMovesWorkouts.Count == 0)
                 {
                     CategorySelectorSource.Clear();
                     CategorySelectorSource.AddRange(categorysources);
@@ -293,7 +293,7 @@ namespace DradaLio.ViewModels
 
                 // Keeps only the first of each upper-cased category, in the order the workouts are
                 // stored. For example, "Core", "CORE" and "Legs" give CORE and LEGS.
-                foreach (var item in mmwourouts)
+                foreach (var item in microwaveMovesWorkouts)
                 {
                     string catText = item.Category.ToUpper();
 

@@ -39,7 +39,7 @@ namespace DradaLio.ViewModels
             }
 
             // A null result leaves Message null, and sharing then does nothing.
-            Message = await CoreServices.NotificationService.FetNotificationAsync(id);
+            Message = await CoreServices.NotificationService.FetchNotificationAsync(id);
 
             if (Message == null)
             {

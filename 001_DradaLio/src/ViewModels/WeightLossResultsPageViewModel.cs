@@ -399,20 +399,20 @@ namespace DradaLio.ViewModels
 			// With no weigh-ins both dates are now, so the elapsed span is zero.
 			DateTimeOffset startDate = earliestWeightMeasurement?.CreatedOn ?? DateTime.Now;
 			DateTimeOffset latestDate = calc_LatestEntry?.CreatedOn ?? DateTime.Now;
-			TimeSpan d = latestDate - startDate;
+			TimeSpan elapsed = latestDate - startDate;
 			// This is the elapsed time in 30-day months. The value below is the loss divided by
 			// it.
-			decimal averageWeightLossPerMonth = (decimal)d.TotalDays / 30.0m;
+			decimal monthsElapsed = (decimal)elapsed.TotalDays / 30.0m;
 
 			// Spans under one month count as one, so early results are not inflated and there is
 			// no division by zero. Example: 10 kg over 90 days is 3 months, or 3.33 kg per month;
 			// 2 kg over 10 days stays 2 kg.
-			if (averageWeightLossPerMonth < 1)
+			if (monthsElapsed < 1)
 			{
-				averageWeightLossPerMonth = 1;
+				monthsElapsed = 1;
 			}
 
-			decimal averageWeightLoss = totalWeightLoss / averageWeightLossPerMonth;
+			decimal averageWeightLoss = totalWeightLoss / monthsElapsed;
 
 			DateTimeOffset startOfRange = default;
 			DateTimeOffset endOfRange = default;
