@@ -84,11 +84,3 @@ namespace Xamarin.Essentials.Interfaces
         }
     }
 }
-
-namespace Essential.Interfaces
-{
-    /// <summary>Only marks the namespace (sic), which one view model imports without using.</summary>
-    public static class NamespaceMarker
-    {
-    }
-}

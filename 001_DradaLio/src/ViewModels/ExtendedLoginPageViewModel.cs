@@ -7,7 +7,7 @@ using DradaLio.Models.Api;
 using DradaLio.Services;
 using DradaLio.Services.Data;
 using DradaLio.Services.Logging;
-using Essential.Interfaces;
+using Xamarin.Essentials.Interfaces;
 using Prism.Commands;
 using Prism.Navigation;
 using Xamarin.Essentials;
