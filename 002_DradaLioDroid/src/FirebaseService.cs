@@ -72,7 +72,7 @@ namespace DradaLio.Droid
 
             var notificationBuilder = new NotificationCompat.Builder(Xamarin.Essentials.Platform.AppContext, "JumpStartNotifyChannel")
                  .SetContentTitle(title)
-                 .SetSmallIcon(2131165380)
+                 .SetSmallIcon(Resource.Drawable.ic_notification)
                  .SetColor(Xamarin.Forms.Color.FromHex("#085a3d").ToAndroid().ToArgb())
                  .SetContentText(body)
                  .SetShowWhen(false)

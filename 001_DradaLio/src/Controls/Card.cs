@@ -173,7 +173,7 @@ namespace DradaLio.Controls
 
         public object TapCommandParam
         {
-            get { return (object)GetValue(TapCommandParamProperty); }
+            get { return GetValue(TapCommandParamProperty); }
             set { SetValue(TapCommandParamProperty, value); }
         }
 

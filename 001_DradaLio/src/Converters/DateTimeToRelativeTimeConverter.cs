@@ -49,7 +49,7 @@ namespace DradaLio.Converters
             // Inclusive, so exactly 90 minutes still reads as one hour.
             if (delta <= 90 * _minute) 
 	            return Resources.Strings.Hour;
-            if (delta < 24 * _hour)
+            if (delta < _day)
             {
 				if (ts.Hours < 0)
 				{
@@ -59,7 +59,7 @@ namespace DradaLio.Converters
                 // and reads as one hour.
                 return ts.Hours == 1 ? Resources.Strings.Hour : ts.Hours + Resources.Strings.Hours;
             }
-            if (delta < 48 * _hour)
+            if (delta < 2 * _day)
             {
                 // Between 24 and 48 hours shows the value's own short time, e.g. "Yesterday
                 // 14:05".

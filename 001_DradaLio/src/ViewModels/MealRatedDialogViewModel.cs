@@ -49,7 +49,7 @@ namespace DradaLio.ViewModels
             // 2250 ms.
             await Task.Delay(
                 (int)Math.Round(
-                    (timeout ?? (decimal)1.5) * 1000
+                    (timeout ?? Resources.SharedConstants.MealRatedDialogTimeout) * 1000
                     )
                 );
 

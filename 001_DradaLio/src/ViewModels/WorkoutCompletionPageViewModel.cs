@@ -133,7 +133,7 @@ namespace DradaLio.ViewModels
                         actualDurationSeconds = Preferences.Get("LastVideoActualTimeSpentInSeconds", 0);
                     }
                     await activityService.UpdateActivityTrackingDetailsAsync(Workout.Id, UserSession.AppRelease, UserSession.ConnectionToken,
-                        true, (int)_activityResponse != 0 ? ((ActivityResponse)(int)_activityResponse).GetDescription() : null, null, (int)_activityResponse, actualDurationSeconds);
+                        true, (int)_activityResponse != 0 ? _activityResponse.GetDescription() : null, null, (int)_activityResponse, actualDurationSeconds);
                     var (page, parameters) = await activityService.UpdateProgressAndNavigateAsync(UserSession.UserProfile.MemberID, Workout.Id, "WorkoutCompletionPage");
                     await Navigation.NavigateAsync(page, parameters);
                 }
