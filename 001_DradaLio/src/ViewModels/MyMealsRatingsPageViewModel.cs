@@ -100,7 +100,7 @@ namespace DradaLio.ViewModels
 
             // With no earlier rating the slider starts at 5.0. IsUpdatingExistingMealRating is
             // only ever set to true here, never reset.
-            MealRatingSliderValue = possibleExistingRating?.Rating ?? 5.0f;
+            MealRatingSliderValue = possibleExistingRating?.Rating ?? Resources.SharedConstants.DefaultMealRatingPageValue;
         }
 
         public override void OnNavigatedFrom(INavigationParameters parameters)
