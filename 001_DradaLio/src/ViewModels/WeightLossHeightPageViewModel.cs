@@ -135,7 +135,7 @@ namespace DradaLio.ViewModels
 
             // Keyed by the type name, "HeightMeasurement".
             ViewParameters.AddIfNonExistent(nameof(HeightMeasurement), measurement);
-            if (ViewParameters.FirstOrDefault(parameter => parameter.Key == nameof(HeightMeasurement)).Value is HeightMeasurement sharedMeasurement)
+            if (ViewParameters.GetValue<HeightMeasurement>(nameof(HeightMeasurement)) is HeightMeasurement sharedMeasurement)
                 sharedMeasurement.Height = measurement.Height;
 
             Device.BeginInvokeOnMainThread(() =>
