@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DradaLio.ApiServer;
@@ -87,6 +88,12 @@ namespace DradaLio.Tests
             await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
             using (var phone = new PhoneRun(server.Url))
             {
+                // My Menu shows the pools of the newest delivered day, so every day has desserts whatever today is.
+                lock (server.State.Sync)
+                {
+                    server.State.Plans["classic"].ForEach(p => p.Pools["Dessert"] = new List<int> { 501 });
+                }
+
                 phone.Run(PhoneRun.LogInSingle, OpenDinnerOptions, new[] { "tap Select meal", "tap RateSelectedDinnerButton", "set MealRatingRangeSlider 8", "tap Rate Meal", "show", "show", "show", "show", "show",
                     "tap Swap", "tap RateSelectedDinnerButton", "set MealRatingRangeSlider 6", "tap Rate Meal", "show", "show", "show", "show", "show" });
 
