@@ -20,6 +20,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request</param>
         /// <returns>The response</returns>
+        [Post("/Connect")]
         Task<IApiResponse<ConnectResponse>> Connect(ConnectRequest request);
 
         /// <summary>
@@ -27,6 +28,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request</param>
         /// <returns>The response</returns>
+        [Post("/Login")]
         Task<IApiResponse<BasicLoginResponse>> BasicLogin(BasicLoginRequest request);
 
         /// <summary>
@@ -34,6 +36,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request</param>
         /// <returns>The response</returns>
+        [Post("/ExtendedLogin")]
         Task<IApiResponse<ExtendedLoginResponse>> ExtendedLogin(ExtendedLoginRequest request);
 
         /// <summary>
@@ -41,6 +44,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request</param>
         /// <returns>The response</returns>
+        [Post("/Logout")]
         Task<IApiResponse<LogoutResponse>> LogOut(LogoutRequest request);
 
         /// <summary>
@@ -48,20 +52,24 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request</param>
         /// <returns>The response</returns>
+        [Post("/WeeklyFoodInfo")]
         Task<IApiResponse<WeeklyFoodInfoResponse>> WeeklyFoodInfo(WeeklyFoodInfoRequest request);
 
         /// <summary>
         /// Gets the activity questions.
         /// </summary>
         /// <param name="request">The request.</param>
+        [Post("/activityQuestions")]
         Task<IApiResponse<ActiveAteQuestionListResponse>> GetActivityQuestions(ActiveAteQuestionsListRequest request);
 
+        [Post("/activityQuestionsEnd")]
         Task<IApiResponse<ActiveAteQuestionListResponse>> GetActivityQuestionsEnd(ActiveAteQuestionsListRequest request);
 
         /// <summary>
         /// Downloads the notifications.
         /// </summary>
         /// <returns>ApiResult for processing</returns>
+        [Post("/CustomerNotifications")]
         Task<IApiResponse<CustomerNotificationResponse>> DownloadNotifications(CustomerNotificationRequest request);
 
         /// <summary>
@@ -69,6 +77,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request.</param>
         /// <returns>ApiResult for processing</returns>
+        [Post("/WeightGoalSetting")]
         Task<IApiResponse<WeightGoalSettingResponse>> UploadWeightGoal(WeightGoalSettingRequest request);
 
         /// <summary>
@@ -76,6 +85,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request.</param>
         /// <returns>ApiResult for processing</returns>
+        [Post("/WeightProgress")]
         Task<IApiResponse<WeightProgressResponse>> UploadWeightProgress(WeightProgressRequest request);
 
         /// <summary>
@@ -83,6 +93,7 @@ namespace DradaLio.Services.Api
         /// </summary>
         /// <param name="request">The request.</param>
         /// <returns>ApiResult for processing</returns>
+        [Post("/WeightRetrieveData")]
         Task<IApiResponse<WeightRetrieveResponse>> DownloadWeightBaseline(WeightRetrieveRequest request);
 
         /// <summary>
@@ -91,29 +102,41 @@ namespace DradaLio.Services.Api
         /// <param name="request">The request.</param>
         /// <returns>ApiResult for processing</returns>
 
+        [Post("/WeightDataClear")]
         Task<IApiResponse<WeightDataClearResponse>> ClearWeightData(WeightDataClearRequest request);
 
+        [Post("/AutoLogin")]
         Task<IApiResponse<AutoLoginResponse>> GetAutoLoginToken(AutoLoginRequest request);
 
+        [Post("/FoodRating")]
         Task<IApiResponse<MealRateResponse>> MealRate(MealRateRequest request);
 
+        [Post("/ResetActivityData")]
         Task<IApiResponse<ResetActivityDataResponse>> ResetActivityData(ResetActivityDataRequest request);
 
+        [Post("/ActivityAnswers")]
         Task<IApiResponse<ActivityAnswersResponse>> ActivityAnswers(ActivityAnswersRequest request);
 
+        [Post("/ActivityAnswersEnd")]
         Task<IApiResponse<ActivityAnswersResponse>> ActivityAnswersEnd(ActivityAnswersRequest request);
 
         // Activity Tracker APIs
+        [Post("/MovementProgram")]
         Task<IApiResponse<MovementProgramResponseDto>> MovementProgram(MovementProgramRequestDto request);
 
+        [Post("/MicrowaveMoves")]
         Task<IApiResponse<MicrowaveMovesResponseDto>> MicrowaveMoves(MicrowaveMovesRequestDto request);
 
+        [Post("/Stretches")]
         Task<IApiResponse<StretchesResponseDto>> Stretches(StretchesRequestDto request);
 
+        [Post("/SetActivity")]
         Task<IApiResponse<StandardResponseDto>> UpdateActivityTrackingDetails(SetActivityRequestDto request);
 
+        [Post("/HealthyHabits")]
         Task<IApiResponse<HealthyHabitsResponseDto>> DownloadHealthyHabits(HealthyHabitsRequestDto request);
 
+        [Post("/CustomActivity")]
         Task<IApiResponse<CreateCustomActivityResponseDto>> CreateCustomActivity(CreateCustomActivityRequestDto request);
         
         /// <summary>
