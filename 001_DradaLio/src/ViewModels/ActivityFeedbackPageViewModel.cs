@@ -40,7 +40,6 @@ namespace DradaLio.ViewModels
         public override async void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            Header = Functions.WorkoutType.GetHeaderText(parameters["HeaderText"].ToString(), _typeText);
             if (parameters.ContainsKey("WorkoutId"))
             {
                 // WorkoutId must be a decimal integer string, or Convert.ToInt32 throws.
@@ -51,6 +50,7 @@ namespace DradaLio.ViewModels
             {
                 _typeText = parameters["WorkoutType"].ToString();
             }
+            Header = Functions.WorkoutType.GetHeaderText(parameters["HeaderText"].ToString(), _typeText);
 
             SvgImg = Functions.WorkoutType.GetSvgForType(_typeText);
             // The frame colour depends on the member's program colour, so it is only set after

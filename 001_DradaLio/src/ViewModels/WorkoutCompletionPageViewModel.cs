@@ -37,8 +37,7 @@ namespace DradaLio.ViewModels
         private int _timetakenInMilliseconds;
         private readonly IActivityTypeStrategyService _activityTypeStrategyService;
         /// <summary>
-        /// Empty until OnNavigatedTo reads "WorkoutType"; the header is built before that read, so
-        /// GetHeaderText receives the empty string here.
+        /// Empty until OnNavigatedTo reads "WorkoutType"; the header is built after that read.
         /// </summary>
         private string TypeText = string.Empty;
 
@@ -65,7 +64,6 @@ namespace DradaLio.ViewModels
             // "WorkoutId" and "HeaderText" are required; a missing key or a null value throws from
             // this async void handler.
             int workoutId = Convert.ToInt32(parameters["WorkoutId"].ToString());
-            Header = WorkoutType.GetHeaderText(parameters["HeaderText"].ToString(), TypeText);
             // "TotalTime" arrives as the video stopwatch's elapsed milliseconds (a long);
             // Convert.ToInt32 throws once it passes int.MaxValue, about 24.8 days.
             _timetakenInMilliseconds = Convert.ToInt32(parameters["TotalTime"].ToString());
@@ -83,6 +81,7 @@ namespace DradaLio.ViewModels
             {
                 TypeText = parameters["WorkoutType"].ToString();
             }
+            Header = WorkoutType.GetHeaderText(parameters["HeaderText"].ToString(), TypeText);
             SvgImg = WorkoutType.GetSvgForType(TypeText);
             string programColour = await MovementProgramService.GetProgramColour(UserSession.UserProfile.MemberID);
             FrameBgColour = WorkoutType.GetFrameBgColourForType(TypeText, programColour);
