@@ -108,6 +108,18 @@ namespace DradaLio.Tests
             }
         }
 
+        [Fact]
+        public async Task SignOutFromProfileEndsOnTheLoginPageWhenTheServerCannotBeReached()
+        {
+            await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
+            using (var phone = new PhoneRun(server.Url))
+            {
+                phone.Run(PhoneRun.LogInSingle.Concat(OpenProfile).ToArray(), () => server.StopAsync().Wait(), new[] { "tap Sign out", "answer Sign out" });
+
+                Assert.Contains("== LoginPage: Login ==", phone.LastScreen);
+            }
+        }
+
         /// <summary>
         /// Nothing in the app opens these two pages: the phone opens them by their registered names.
         /// </summary>

@@ -133,33 +133,42 @@ namespace DradaLio.ViewModels
                 return;
             }
 
-            // The local save starts at once, so it runs alongside the server logout.
-            var localDatabaseUpdateTask = Task.Run(async () =>
+            // A failed save or logout is logged, and the user still ends at the login page.
+            try
             {
-                await _localDatabase.Connection.UpdateAsync(UserSession.UserProfile);
-                if (UserSession.UserProfile.HasSavedLogin)
+                // The local save starts at once, so it runs alongside the server logout.
+                var localDatabaseUpdateTask = Task.Run(async () =>
                 {
-                    _loginService.ClearSavedCredentials();
+                    await _localDatabase.Connection.UpdateAsync(UserSession.UserProfile);
+                    if (UserSession.UserProfile.HasSavedLogin)
+                    {
+                        _loginService.ClearSavedCredentials();
+                    }
+                });
+
+                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+                {
+                    var logoutTask = CoreServices.UserSession.LogOutAsync();
+
+                    // Waits for both tasks, so a failure in either one propagates from here.
+                    await Task.WhenAll(localDatabaseUpdateTask, logoutTask);
+
+                    var logEventType = logoutTask.Result == Models.Api.LogoutResult.Failed
+                        ? LogEventType.LogoutFailed
+                        : LogEventType.LogoutSucceded;
+                    Logger?.LogEvent(logEventType, LogSeverityLevel.Information);
                 }
-            });
-
-            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
-            {
-                var logoutTask = CoreServices.UserSession.LogOutAsync();
-
-                // Waits for both tasks, so a failure in either one propagates from here.
-                await Task.WhenAll(localDatabaseUpdateTask, logoutTask);
-
-                var logEventType = logoutTask.Result == Models.Api.LogoutResult.Failed
-                    ? LogEventType.LogoutFailed
-                    : LogEventType.LogoutSucceded;
-                Logger?.LogEvent(logEventType, LogSeverityLevel.Information);
+                else
+                {
+                    // With no internet the server logout is never tried, so the attempt is logged as
+                    // failed.
+                    Logger?.LogEvent(LogEventType.LogoutFailed, LogSeverityLevel.Information);
+                    await localDatabaseUpdateTask;
+                }
             }
-            else
+            catch (Exception ex)
             {
-                // With no internet the server logout is never tried, so the attempt is logged as
-                // failed.
-                Logger?.LogEvent(LogEventType.LogoutFailed, LogSeverityLevel.Information);
+                Logger?.LogException(ex);
             }
 
             // The absolute URI resets the navigation stack, so the user cannot navigate back into
