@@ -162,8 +162,6 @@ namespace DradaLio.ViewModels
                     }
                 });
 
-                // Offline, clearDataTask is never awaited, so navigation can happen before local
-                // cleanup finishes, and its exceptions do not reach the catch below.
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     var logoutTask = CoreServices.UserSession.LogOutAsync();
@@ -178,6 +176,7 @@ namespace DradaLio.ViewModels
                 else
                 {
                     Logger?.LogEvent(LogEventType.LogoutFailed, LogSeverityLevel.Information);
+                    await clearDataTask;
                 }
 
 
