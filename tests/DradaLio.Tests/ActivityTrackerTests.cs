@@ -77,6 +77,22 @@ namespace DradaLio.Tests
         }
 
         [Fact]
+        public async Task ACustomActivityThatTheServerCannotTakeIsNotStored()
+        {
+            await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))
+            using (var phone = new PhoneRun(server.Url))
+            {
+                var filledIn = PhoneRun.LogInSingle.Concat(StartProgram).Concat(OpenTracker).Concat(AddYogaForHalfAnHour.SkipLast(1)).ToArray();
+                phone.Run(filledIn, () => server.StopAsync().Wait(), new[] { "tap Save" });
+
+                using (var db = phone.OpenDatabase())
+                {
+                    Assert.Equal(0, db.ExecuteScalar<int>("SELECT COUNT(*) FROM ActivityCompleted WHERE ActivityType = 'CUSTOM_ACTIVITY'"));
+                }
+            }
+        }
+
+        [Fact]
         public async Task TheActivityHistoryListsTheMembersActivities()
         {
             await using (var server = await ApiServerHost.StartAsync("http://127.0.0.1:0"))

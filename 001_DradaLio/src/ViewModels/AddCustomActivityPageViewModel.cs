@@ -688,8 +688,29 @@ namespace DradaLio.ViewModels
 				name = "Custom Activity";
 			}
 
-			// The local insert happens before the API call. Each save attempt adds a new local
-			// row, even when the API call then fails or throws.
+			// The API name is always "Custom Activity", and the user's text goes into Description.
+			// An empty name falls back to a dated description.
+			var response = await Api.CreateCustomActivity(new CreateCustomActivityRequestDto
+			{
+				AppRelease = UserSession.AppRelease,
+				ConnectionToken = UserSession.ConnectionToken,
+				Activity = new CustomActivityDto
+				{
+					Category = _selectedCategory,
+					Completed = true,
+					Description = string.IsNullOrWhiteSpace(_selectedActivity) ? $"Custom Activity - {DateTimeOffset.Now:d}" : _selectedActivity,
+					Name = "Custom Activity",
+					TimeTaken = _selectedTime.Replace("min", string.Empty).Trim()
+				}
+			});
+
+			// The local row is added only once the API has taken the activity, so a failed save
+			// that the user tries again adds no second row.
+			if (response?.ReturnCode != 0)
+			{
+				return response;
+			}
+
 			await _activityCompletedRepository.InsertAsync(new ActivityCompleted
 			{
 				ActivityCategory = _selectedCategory,
@@ -708,21 +729,7 @@ namespace DradaLio.ViewModels
 				IsCompleted = true
 			});
 
-			// The API name is always "Custom Activity", and the user's text goes into Description.
-			// An empty name falls back to a dated description.
-			return await Api.CreateCustomActivity(new CreateCustomActivityRequestDto
-			{
-				AppRelease = UserSession.AppRelease,
-				ConnectionToken = UserSession.ConnectionToken,
-				Activity = new CustomActivityDto
-				{
-					Category = _selectedCategory,
-					Completed = true,
-					Description = string.IsNullOrWhiteSpace(_selectedActivity) ? $"Custom Activity - {DateTimeOffset.Now:d}" : _selectedActivity,
-					Name = "Custom Activity",
-					TimeTaken = _selectedTime.Replace("min", string.Empty).Trim()
-				}
-			});
+			return response;
 		}
 
 		#endregion - Database End
